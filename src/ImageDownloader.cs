@@ -9,6 +9,7 @@ using System.Text;
 public class ImageDownloader : MonoBehaviour
 {
     public static ImageDownloader instance = null;
+    public string promoServerURL = "http://www.promo-server.example/";
     private string serverURL = string.Empty;
     private string serverDialogURL = string.Empty;
 
@@ -88,8 +89,8 @@ public class ImageDownloader : MonoBehaviour
         }
 
        
-       serverURL = "http://www.promo-server.example/android/";
-       serverDialogURL = "http://www.promo-server.example/android/endDialog/";
+       serverURL = promoServerURL + "android/";
+       serverDialogURL = serverURL + "endDialog/";
     
 
         localeLanguage = PlayerPrefs.GetString("language", "en");
@@ -103,7 +104,7 @@ public class ImageDownloader : MonoBehaviour
 
 	public bool isAdsRemoved()
     {
-        string secretBase = "YOUR_NOADS_SALT" + SystemInfo.deviceUniqueIdentifier;
+        string secretBase = "NOADS_SALT_PLACEHOLDER" + SystemInfo.deviceUniqueIdentifier;
         SHA256Managed sha = new SHA256Managed();
         string secretHash = string.Empty;
 

@@ -573,6 +573,7 @@ public class LevelCreatorUI : MonoBehaviour
             string str1 = string.Join(", ", listofwords.ToArray());
             string str3 = str1 + " => " + str2;
             Debug.Log(str3);
+            tw.WriteLine(str3);
         }
         tw.Close();
         Debug.Log("End...");
@@ -753,6 +754,7 @@ public class LevelCreatorUI : MonoBehaviour
                     words += words2.word + ", ";
                 }
             }
+            tw.WriteLine(words);
         }
 
         tw.Close();

@@ -1,0 +1,24 @@
+using System;
+using UnityStub;
+
+Engine.Reset();
+Scenes.RegisterAll();
+Engine.LoadScene(args.Length > 0 && args[0] == "tools" ? "Tools" : "Loader");
+Engine.Settle();
+var host = new Host(Console.Out);
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    if (Console.IsInputRedirected)
+    {
+        Console.WriteLine("> " + line);
+    }
+    if (!host.Execute(line))
+    {
+        break;
+    }
+}
+if (line == null)
+{
+    host.Execute("quit");
+}

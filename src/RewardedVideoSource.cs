@@ -1,0 +1,6 @@
+public enum RewardedVideoSource
+{
+    InGame,
+    FinishPuzzle2X,
+    VideoPanel
+}

@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStub;
+using WordGame;
+using Xunit;
+
+public class ToolsTest : GameTest
+{
+    static T Find<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
+    static string Data(string file)
+    {
+        return Path.Combine(Application.persistentDataPath, file);
+    }
+
+    static IEnumerable<(int, int, PuzzleWord, char)> Cells(Puzzle p)
+    {
+        return p.PuzzleWords.SelectMany(w => w.word.Select((c, k) => (w.startRow + (w.isHorizontal ? 0 : k), w.startColumn + (w.isHorizontal ? k : 0), w, c)));
+    }
+
+    static string Drawn(LevelCreatorUI ui)
+    {
+        var cells = ui.GridCellObjects;
+        return string.Join("/", Enumerable.Range(0, cells.GetLength(0)).Select(r => string.Concat(Enumerable.Range(0, cells.GetLength(1))
+            .Select(c => cells[r, c].GetComponentInChildren<Text>()).Select(t => t.enabled ? t.text : "."))));
+    }
+
+    static string Expected(Puzzle p)
+    {
+        var grid = Enumerable.Range(0, p.rowCount).Select(r => new string('.', p.columnCount).ToCharArray()).ToArray();
+        foreach (var (r, c, w, letter) in Cells(p))
+        {
+            grid[r][c] = letter;
+        }
+        return string.Join("/", grid.Select(r => new string(r)));
+    }
+
+    static string Section(string report, string name)
+    {
+        return report.Split("<<<<<<<<<<<< ").First(s => s.StartsWith(name));
+    }
+
+    [Fact]
+    public void LevelCreatorShowsResizesAndStepsPuzzles()
+    {
+        Start("Tools");
+        var ui = Find<LevelCreatorUI>();
+        Do("call LevelCreatorUI.ShowPuzzle");
+        var p = ui.puzzles[0];
+        string first = Expected(p);
+        Assert.Same(p, ui.puzzle);
+        Assert.Equal(first, Drawn(ui));
+
+        Do("call LevelCreatorUI.EnBasaSatirEkle");
+        Do("call LevelCreatorUI.EnBasaSutunEkle");
+        Do("call LevelCreatorUI.EnSonaSatirEkle");
+        Do("call LevelCreatorUI.EnSonaSutunEkle");
+        var rows = first.Split('/');
+        var grown = new[] { new string('.', rows[0].Length + 2) }.Concat(rows.Select(r => "." + r + ".")).Append(new string('.', rows[0].Length + 2));
+        Assert.Equal(string.Join("/", grown), Drawn(ui));
+        Assert.Contains(Show(), ui.puzzle.PuzzleWords[0].word[0] + " ");
+
+        Do("call LevelCreatorUI.EnBastanSatirSil");
+        Do("call LevelCreatorUI.EnBastanSutunSil");
+        Do("call LevelCreatorUI.EnSondanSatirsil");
+        Do("call LevelCreatorUI.EnSondanSutunSil");
+        Assert.Equal(first, Drawn(ui));
+
+        Do("call LevelCreatorUI.NextPuzzle");
+        Assert.Same(ui.puzzles[1], ui.puzzle);
+        Assert.Equal(Expected(ui.puzzle), Drawn(ui));
+        var info = string.Concat(ui.puzzle.PuzzleWords.Select(w => w.word + ":" + (ui.puzzles[0].PuzzleWords.Any(v => v.word == w.word) ? 1 : 0) + ", "));
+        Assert.Equal(info, ui.infoText.text);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SolveAgainLaysEveryPuzzleOutAsAConnectedCrossword()
+    {
+        Start("Tools");
+        var ui = Find<LevelCreatorUI>();
+        var tester = Find<PuzzleTester>();
+        foreach (var p in ui.puzzles)
+        {
+            foreach (var w in p.PuzzleWords)
+            {
+                w.startRow = w.startColumn = 0;
+            }
+            ui.puzzle = p;
+            Do("call LevelCreatorUI.SolveAgain");
+
+            Assert.False(ui.trying);
+            var cells = Cells(p).GroupBy(e => (e.Item1, e.Item2)).ToList();
+            Assert.All(cells, g => Assert.True(g.Key.Item1 >= 0 && g.Key.Item1 < p.rowCount && g.Key.Item2 >= 0 && g.Key.Item2 < p.columnCount));
+            Assert.All(cells, g => Assert.Single(g.Select(e => e.Item4).Distinct()));
+            var cover = cells.ToDictionary(g => g.Key, g => g.Select(e => e.Item3).ToList());
+            Assert.All(cover.Values, ws => Assert.True(ws.Count == 1 || ws.Count == 2 && ws[0].isHorizontal != ws[1].isHorizontal));
+            Assert.All(cover.Keys, k => Assert.All(new[] { (k.Item1 + 1, k.Item2), (k.Item1, k.Item2 + 1) }.Where(cover.ContainsKey),
+                n => Assert.NotEmpty(cover[k].Intersect(cover[n]))));
+            Assert.Equal(Expected(p), Drawn(ui));
+            Assert.Equal(string.Empty, tester.TestPuzzleIndependentParts(p) + tester.TestIndependentLetter(p) + tester.TestBonusWord(p));
+        }
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void WordListJobsWriteTheirFiles()
+    {
+        Start("Tools");
+        var puzzles = Find<LevelCreatorUI>().puzzles;
+        Do("call LevelCreatorUI.PrintAllPuzlesWords words.txt");
+        Assert.Equal(puzzles.Select(p => string.Concat(p.PuzzleWords.Select(w => (w.isBonusWord ? "(" + w.word + ")" : w.word) + ", "))),
+            File.ReadAllLines(Data("words.txt")));
+
+        File.WriteAllText(Data("others.txt"), string.Join("\n", puzzles.Select((p, i) => i == 0 ? p.PuzzleWords[0].word : "ZZZ")));
+        Do("call LevelCreatorUI.FindOtherWords others.txt others-out.txt");
+        Assert.Equal(puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word)) + " => " + (i == 0 ? "" : "ZZZ")),
+            File.ReadAllLines(Data("others-out.txt")));
+
+        File.WriteAllText(Data("MergedAndFilteredWordList.txt"), "KALE\nELMA\nAL\nLAKE\nKEL\nMASA\nKALEM");
+        Do("call FileManager.Find4Words");
+        Assert.Equal(new[] { "KALE", "ELMA", "LAKE", "MASA" }, File.ReadAllLines(Data("Word4.txt")));
+        Do("call FileManager.CreateNewFile");
+        Assert.Equal(new[] { "KALE, AL, LAKE, KEL", "ELMA, AL" }, File.ReadAllLines(Data("LListof4Word.txt")));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void PuzzleTesterPassesASoundSetAndNamesFaultyPuzzles()
+    {
+        Start("Tools");
+        var tester = Find<PuzzleTester>();
+        var shipped = Find<LevelCreatorUI>().puzzles;
+        var set = shipped.Where(p => !p.PuzzleWords.Any(w => w.isBonusWord)).Take(11).Concat(shipped.Where(p => p.PuzzleWords.Any(w => w.isBonusWord)).Take(1)).ToList();
+        Assert.Equal(12, set.Count);
+        for (int i = 0; i < set.Count; i++)
+        {
+            set[i].puzzleUpperLevel = "TEST";
+            set[i].puzzleLevel = "test" + (i / 9 + 1);
+            set[i].puzzleName = (i < 9 ? "BİR " : "İKİ ") + (i % 9 + 1);
+            set[i].LevelColor = i < 9 ? "1c7baf" : "96477c";
+        }
+        tester.AllPuzzles = set;
+
+        Do("gui Run All Tests");
+        var report = Debug.Entries.Last(e => e.message.Contains("<<<<<<<<<<<< Test Duplicate Puzzles")).message;
+        Assert.Equal(10, report.Split("<<<<<<<<<<<< ").Count(s => s.Contains("PASSED")));
+        Do("gui Print meta data");
+        Assert.Equal(new[] { "TEST", "\tBİR", "\tİKİ" }, File.ReadAllLines(Data("PuzzleMetaDataInfos.txt")));
+
+        var unspellable = set[0];
+        unspellable.LettersInPuzzle = unspellable.LettersInPuzzle.Replace(unspellable.PuzzleWords[0].word.Substring(0, 1), "");
+        var apart = set[1];
+        apart.columnCount += 20;
+        apart.PuzzleWords.Last().startColumn += 20;
+        Do("gui Run All Tests");
+        report = Debug.Entries.Last(e => e.message.Contains("<<<<<<<<<<<< Test Duplicate Puzzles")).message;
+        Assert.Contains(unspellable.name + "=>" + unspellable.PuzzleWords[0].word, Section(report, "Test Generate Given Letters"));
+        Assert.Contains(apart.name + " puzzle has independent parts", Section(report, "Test Puzzle Indepnedent Parts"));
+        Assert.Equal(8, report.Split("<<<<<<<<<<<< ").Count(s => s.Contains("PASSED")));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void PositionTesterLabelsCornersAndMove()
+    {
+        Start("Tools");
+        var marker = Find<PositionTester>();
+        Engine.Step();
+        Assert.Equal(2, Engine.GuiTexts.Count(t => t.StartsWith("p :")));
+
+        Do("gui get");
+        Assert.Equal(9, Debug.Entries.Count(e => e.message.StartsWith("World Corner ")));
+
+        Do("gui go");
+        var shop = marker.shopButton.transform.position;
+        var radius = marker.shopButton.GetComponent<RectTransform>().rect.width / 2;
+        Assert.Equal(shop.x - radius, marker.transform.position.x, 2);
+        Assert.Equal(shop.y - radius, marker.transform.position.y, 2);
+        AssertNoErrors();
+    }
+}
