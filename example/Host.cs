@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -35,7 +36,7 @@ public class Host
         }
         catch (Exception e)
         {
-            output.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+            output.WriteLine("error: " + (e is IndexOutOfRangeException ? "missing argument" : (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message));
         }
         if (go)
         {
@@ -180,21 +181,21 @@ public class Host
 
     static void AppendGrid(StringBuilder s, Transform grid, Component[,] cells)
     {
-        if (cells == null || !grid.gameObject.activeInHierarchy || !Visible(grid))
+        if (cells == null || !grid.gameObject.activeInHierarchy || !Visible(grid) || !cells.Cast<Component>().Any(c => c != null && c.transform.parent == grid))
         {
             return;
         }
         s.AppendLine("grid:");
         for (int row = 0; row < cells.GetLength(0); row++)
         {
-            var line = new StringBuilder("  ");
+            var line = new StringBuilder();
             for (int column = 0; column < cells.GetLength(1); column++)
             {
                 var cell = cells[row, column];
                 var text = cell == null || cell.transform.parent != grid || !Visible(cell.transform) ? null : cell.GetComponentInChildren<Text>();
                 line.Append(text == null ? " " : text.enabled ? text.text : "_").Append(' ');
             }
-            s.AppendLine(line.ToString().TrimEnd());
+            s.AppendLine("  " + line.ToString().TrimEnd());
         }
     }
 
@@ -212,14 +213,21 @@ public class Host
         var creator = UnityEngine.Object.FindObjectOfType<LevelCreatorUI>();
         var letters = LetterContainer();
         var apart = new[] { game == null ? null : game.glg.transform, creator == null ? null : creator.glg.transform, letters }.Where(t => t != null).ToList();
-        foreach (var text in active.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.enabled && t.text != string.Empty))
+        Text previous = null;
+        foreach (var text in active.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.enabled && t.text != string.Empty && !apart.Any(a => t.transform.IsChildOf(a))))
         {
-            if (!apart.Any(t => text.transform.IsChildOf(t)))
+            if (previous != null && previous.name == text.name && previous.transform.parent == text.transform.parent)
+            {
+                s.Length -= Environment.NewLine.Length;
+                s.AppendLine(" " + text.text);
+            }
+            else
             {
                 s.AppendLine("  " + (text.name == "Text" ? text.transform.parent.name + "/" : string.Empty) + text.name + ": " + text.text.Replace("\n", " "));
             }
+            previous = text;
         }
-        if (game != null)
+        if (game != null && shown(game.glg.gameObject))
         {
             AppendGrid(s, game.glg.transform, game.GridCellObjects);
         }
@@ -236,6 +244,14 @@ public class Host
         if (Engine.GuiTexts.Count > 0)
         {
             s.AppendLine("gui: " + string.Join(" | ", Engine.GuiTexts));
+        }
+        foreach (var notification in NotificationManager.Scheduled)
+        {
+            s.AppendLine("notification in " + (int)notification.Delay.TotalHours + "h: " + notification.Message);
+        }
+        if (Social.ShownLeaderboard != null)
+        {
+            s.AppendLine("leaderboard: " + Social.ShownLeaderboard.Replace("\n", " | "));
         }
         if (Application.OpenedUrls.Count > 0)
         {

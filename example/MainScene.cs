@@ -152,7 +152,7 @@ public static partial class Scenes
                 levelButton.PuzzleButtonPrefab = gm.PuzzleButtonPrefab;
                 levelButton.headerText = gm.headerText;
                 Add<Image>("lockImage", button.transform);
-                Add<Image>("bgImage", button.transform);
+                MakeText("OpenText", Add<Image>("bgImage", button.transform).transform, "AÇIK");
                 levelButton.percentageText = MakeText("percentageText", button.transform, "", false);
                 levelButton.percentageText.transform.localScale = Vector3.zero;
             }
@@ -188,6 +188,7 @@ public static partial class Scenes
         button.buttonComponent = prefab.AddComponent<Button>();
         button.lockImage = Add<Image>("LockImage", prefab.transform);
         Add<Image>("Lock", button.lockImage.transform);
+        MakeText("LockText", button.lockImage.transform, "KİLİTLİ");
         button.radialLayout = Add<RadialLayout>("Letters", prefab.transform, false);
         button.letterPrefab = Prefab<Text>("PuzzleLetter", out _);
         button.lastPuzzleBg = new Color(0.91f, 0.31f, 0.18f);

@@ -170,8 +170,8 @@ public class ShopController : MonoBehaviour
                     GameDataController.instance.credit += coinCount;
                     GameDataController.instance.SaveCredit();
                     string credit = GameDataController.instance.credit.ToString("N0");
-                    LevelManager.instance.ShopButton.GetComponentInChildren<Text>().text = credit;
-                    GameManager.instance.ShopButtonInWelcomeScreen.GetComponentInChildren<Text>().text = credit;
+                    LevelManager.instance.ShopButton.GetComponentInChildren<Text>(true).text = credit;
+                    GameManager.instance.ShopButtonInWelcomeScreen.GetComponentInChildren<Text>(true).text = credit;
                 }
             });
             yield return new WaitForSeconds(0.05f);

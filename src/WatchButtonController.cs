@@ -4,7 +4,7 @@ using UnityEngine.Advertisements;
 public class WatchButtonController : MonoBehaviour
 {
     public static WatchButtonController instance = null;
-    public float WatchDurationToDisappear = 10f;
+    public float WatchDurationToDisappear = 15f;
     public bool showWathcButtonInGame;
 
     private const int WrongWordsToHighlightHint = 3;

@@ -79,6 +79,8 @@ public class LTDescr
         return this;
     }
 
+    internal float Remaining => Math.Max(delay, 0) + time * (Math.Max(loops * 2, 1) - legs) - passed;
+
     internal void Tick(float dt)
     {
         if (!started)
@@ -137,7 +139,7 @@ public static class LeanTween
         Engine.Resetting += tweens.Clear;
     }
 
-    public static int RunningFiniteCount => tweens.FindAll(t => t.loops >= 0 && !t.done).Count;
+    public static int RunningFiniteCount => tweens.FindAll(t => t.loops >= 0 && !t.done && t.Remaining <= 10f).Count;
 
     static void Update()
     {

@@ -14,6 +14,11 @@ public class ToolsTest : GameTest
         return Object.FindObjectOfType<T>();
     }
 
+    void Call(string method)
+    {
+        Assert.Equal(string.Empty, Do("call " + method));
+    }
+
     static string Data(string file)
     {
         return Path.Combine(Application.persistentDataPath, file);
@@ -51,28 +56,28 @@ public class ToolsTest : GameTest
     {
         Start("Tools");
         var ui = Find<LevelCreatorUI>();
-        Do("call LevelCreatorUI.ShowPuzzle");
+        Call("LevelCreatorUI.ShowPuzzle");
         var p = ui.puzzles[0];
         string first = Expected(p);
         Assert.Same(p, ui.puzzle);
         Assert.Equal(first, Drawn(ui));
 
-        Do("call LevelCreatorUI.EnBasaSatirEkle");
-        Do("call LevelCreatorUI.EnBasaSutunEkle");
-        Do("call LevelCreatorUI.EnSonaSatirEkle");
-        Do("call LevelCreatorUI.EnSonaSutunEkle");
+        Call("LevelCreatorUI.EnBasaSatirEkle");
+        Call("LevelCreatorUI.EnBasaSutunEkle");
+        Call("LevelCreatorUI.EnSonaSatirEkle");
+        Call("LevelCreatorUI.EnSonaSutunEkle");
         var rows = first.Split('/');
-        var grown = new[] { new string('.', rows[0].Length + 2) }.Concat(rows.Select(r => "." + r + ".")).Append(new string('.', rows[0].Length + 2));
+        var grown = new[] { new string('.', rows[0].Length + 2) }.Concat(rows.Select(r => "." + r + ".")).Append(new string('.', rows[0].Length + 2)).ToList();
         Assert.Equal(string.Join("/", grown), Drawn(ui));
-        Assert.Contains(Show(), ui.puzzle.PuzzleWords[0].word[0] + " ");
+        Assert.Contains("grid:\n" + string.Concat(grown.Select(r => "  " + string.Join(" ", r.Replace('.', '_').ToCharArray()) + "\n")), Show());
 
-        Do("call LevelCreatorUI.EnBastanSatirSil");
-        Do("call LevelCreatorUI.EnBastanSutunSil");
-        Do("call LevelCreatorUI.EnSondanSatirsil");
-        Do("call LevelCreatorUI.EnSondanSutunSil");
+        Call("LevelCreatorUI.EnBastanSatirSil");
+        Call("LevelCreatorUI.EnBastanSutunSil");
+        Call("LevelCreatorUI.EnSondanSatirsil");
+        Call("LevelCreatorUI.EnSondanSutunSil");
         Assert.Equal(first, Drawn(ui));
 
-        Do("call LevelCreatorUI.NextPuzzle");
+        Call("LevelCreatorUI.NextPuzzle");
         Assert.Same(ui.puzzles[1], ui.puzzle);
         Assert.Equal(Expected(ui.puzzle), Drawn(ui));
         var info = string.Concat(ui.puzzle.PuzzleWords.Select(w => w.word + ":" + (ui.puzzles[0].PuzzleWords.Any(v => v.word == w.word) ? 1 : 0) + ", "));
@@ -93,7 +98,7 @@ public class ToolsTest : GameTest
                 w.startRow = w.startColumn = 0;
             }
             ui.puzzle = p;
-            Do("call LevelCreatorUI.SolveAgain");
+            Call("LevelCreatorUI.SolveAgain");
 
             Assert.False(ui.trying);
             var cells = Cells(p).GroupBy(e => (e.Item1, e.Item2)).ToList();
@@ -114,19 +119,19 @@ public class ToolsTest : GameTest
     {
         Start("Tools");
         var puzzles = Find<LevelCreatorUI>().puzzles;
-        Do("call LevelCreatorUI.PrintAllPuzlesWords words.txt");
+        Call("LevelCreatorUI.PrintAllPuzlesWords words.txt");
         Assert.Equal(puzzles.Select(p => string.Concat(p.PuzzleWords.Select(w => (w.isBonusWord ? "(" + w.word + ")" : w.word) + ", "))),
             File.ReadAllLines(Data("words.txt")));
 
         File.WriteAllText(Data("others.txt"), string.Join("\n", puzzles.Select((p, i) => i == 0 ? p.PuzzleWords[0].word : "ZZZ")));
-        Do("call LevelCreatorUI.FindOtherWords others.txt others-out.txt");
+        Call("LevelCreatorUI.FindOtherWords others.txt others-out.txt");
         Assert.Equal(puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word)) + " => " + (i == 0 ? "" : "ZZZ")),
             File.ReadAllLines(Data("others-out.txt")));
 
         File.WriteAllText(Data("MergedAndFilteredWordList.txt"), "KALE\nELMA\nAL\nLAKE\nKEL\nMASA\nKALEM");
-        Do("call FileManager.Find4Words");
+        Call("FileManager.Find4Words");
         Assert.Equal(new[] { "KALE", "ELMA", "LAKE", "MASA" }, File.ReadAllLines(Data("Word4.txt")));
-        Do("call FileManager.CreateNewFile");
+        Call("FileManager.CreateNewFile");
         Assert.Equal(new[] { "KALE, AL, LAKE, KEL", "ELMA, AL" }, File.ReadAllLines(Data("LListof4Word.txt")));
         AssertNoErrors();
     }

@@ -151,13 +151,13 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!includeInactive && !activeInHierarchy)
-                return default;
             T own = GetComponent<T>();
             if (own != null)
                 return own;
             foreach (Transform child in rect.children)
             {
+                if (!includeInactive && !child.gameObject.activeSelf)
+                    continue;
                 T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
                 if (found != null)
                     return found;
@@ -174,15 +174,16 @@ namespace UnityEngine
 
         void Collect<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-                return;
             foreach (Component c in components)
             {
                 if (c is T t)
                     list.Add(t);
             }
             foreach (Transform child in rect.children)
-                child.gameObject.Collect(list, includeInactive);
+            {
+                if (includeInactive || child.gameObject.activeSelf)
+                    child.gameObject.Collect(list, includeInactive);
+            }
         }
 
         public T GetComponentInParent<T>()
