@@ -75,36 +75,13 @@ public class DictionaryController : MonoBehaviour
     {
         SoundManager.instance.PlayButtonClick();
         GameManager.instance.ActiveScreen = previousScreen;
-        Transform bg = dictionaryPanel.transform.Find("BG");
-        Color temp = dictionaryPanel.GetComponent<Image>().color;
-        LeanTween.value(.5f, 0f, .4f).setOnUpdate((float val) =>
-        {
-            dictionaryPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
-        });
-        LeanTween.value(1f, 0f, .4f).setOnUpdate((float val) =>
-        {
-            bg.localScale = new Vector2(val, val);
-        }).setEaseInBack().setOnComplete(() =>
-        {
-            dictionaryPanel.SetActive(false);
-        });
+        PopupPanel.Close(dictionaryPanel);
     }
 
     private void OpenPanel()
     {
         previousScreen = GameManager.instance.ActiveScreen;
-        Transform bg = dictionaryPanel.transform.Find("BG");
-        bg.localScale = Vector2.zero;
-        Color temp = dictionaryPanel.GetComponent<Image>().color;
-        dictionaryPanel.SetActive(true);
-        LeanTween.value(0f, 0.5f, .4f).setOnUpdate((float val) =>
-        {
-            dictionaryPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
-        });
-        LeanTween.value(0f, 1f, .4f).setOnUpdate((float val) =>
-        {
-            bg.localScale = new Vector2(val, val);
-        }).setEaseOutBack();
+        PopupPanel.Open(dictionaryPanel);
     }
 
     private void FillWordList()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 public class DictionaryTutorial : MonoBehaviour
 {
@@ -18,19 +17,7 @@ public class DictionaryTutorial : MonoBehaviour
         SoundManager.instance.PlaySoundFx("pop");
         previousScreen = GameManager.instance.ActiveScreen;
         GameManager.instance.ActiveScreen = GameManager.Screens.DictionaryTutorialPanel;
-        Transform bg = tutorialPanel.transform.Find("BG");
-        bg.localScale = Vector2.zero;
-        Color temp = tutorialPanel.GetComponent<Image>().color;
-        tutorialPanel.SetActive(true);
-        LeanTween.value(0f, 0.5f, .4f).setOnUpdate((float val) =>
-        {
-            tutorialPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
-        });
-        LeanTween.value(0f, 1f, .4f).setOnUpdate((float val) =>
-        {
-            bg.localScale = new Vector2(val, val);
-        }).setEaseOutBack();
-
+        PopupPanel.Open(tutorialPanel);
         Vector3 target = DictionaryController.instance.dictionarybutton.transform.position;
         pointer.transform.position = target + new Vector3(0f, 60f, 0f);
         LeanTween.move(pointer, target, 0.5f).setEaseInQuad().setLoopPingPong();
@@ -41,18 +28,6 @@ public class DictionaryTutorial : MonoBehaviour
         SoundManager.instance.PlayButtonClick();
         GameManager.instance.ActiveScreen = previousScreen;
         LeanTween.cancel(pointer);
-        Transform bg = tutorialPanel.transform.Find("BG");
-        Color temp = tutorialPanel.GetComponent<Image>().color;
-        LeanTween.value(.5f, 0f, .4f).setOnUpdate((float val) =>
-        {
-            tutorialPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
-        });
-        LeanTween.value(1f, 0f, .4f).setOnUpdate((float val) =>
-        {
-            bg.localScale = new Vector2(val, val);
-        }).setEaseInBack().setOnComplete(() =>
-        {
-            tutorialPanel.SetActive(false);
-        });
+        PopupPanel.Close(tutorialPanel);
     }
 }
