@@ -42,6 +42,12 @@ public class Host
         {
             Engine.Settle();
         }
+        if (go && Application.QuitRequested)
+        {
+            output.WriteLine("the game quit");
+            Engine.Quit();
+            return false;
+        }
         return go;
     }
 

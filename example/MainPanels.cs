@@ -133,7 +133,7 @@ public static partial class Scenes
             }
             var stamp = Add<Image>(cities[i], pages[pages.Count - 1]);
             stamp.transform.localScale = Vector3.zero;
-            MakeText("Date", stamp.transform);
+            MakeText("Text", stamp.transform);
         }
         passport.pages = pages.ToArray();
         passport.LeftPage1 = Make("LeftPage1", passport.passport.transform).transform;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -79,7 +78,6 @@ public static partial class Scenes
     static Canvas MakeCanvas()
     {
         var canvas = Add<Canvas>("Canvas", null);
-        canvas.transform.localScale = Vector3.one;
         Sized(canvas, Screen.width, Screen.height);
         return canvas;
     }
