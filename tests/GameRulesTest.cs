@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityStub;
+using Xunit;
+
+public class GameRulesTest : GameTest
+{
+    void StartPuzzleTwo(int credit)
+    {
+        PlayerPrefs.SetInt("HighestPuzzleIndex", 1);
+        PlayerPrefs.SetInt("Credit", credit);
+        Start();
+        Do("tap Play");
+    }
+
+    static void Pointer<T>(string letter, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler
+    {
+        Transform container = LevelManager.instance.ControlsPanel.transform.Find("LetterContainer");
+        GameObject go = Enumerable.Range(0, container.childCount).Select(i => container.GetChild(i).gameObject).First(g => g.name == letter);
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), handler);
+    }
+
+    [Fact]
+    public void LevelBoundaryCodes_FollowTheShippedLevelsAndCities()
+    {
+        Start();
+        var data = GameDataController.instance;
+        var codes = Enumerable.Range(0, data.puzzleList.Count).Select(i =>
+        {
+            data.currentPuzzleIndex = i;
+            return data.checkIsLevelFinished();
+        });
+        Assert.Equal(new[] { 0, 0, -2, 0, 0, -3, 0, 0, -2, 0, 0, -1 }, codes);
+        data.currentPuzzleIndex = 5;
+        data.checkIsLevelFinished();
+        Assert.Equal(("paris1", "ISTANBUL"), (data.willOpenSubLevel, data.willOpenUpperLevel));
+
+        var codesAfterMoving = Enumerable.Range(1, data.puzzleList.Count - 1).Select(i =>
+        {
+            data.currentPuzzleIndex = i;
+            return data.checkIsLevelFinishedForNext();
+        });
+        Assert.Equal(new[] { 0, 0, -2, 0, 0, -3, 0, 0, -2, 0, 0 }, codesAfterMoving);
+
+        data.highestPuzzleIndex = 11;
+        data.currentPuzzleIndex = 11;
+        data.IncreaseCurrentPuzzleIndex();
+        Assert.Equal((-1, 12), (data.currentPuzzleIndex, data.highestPuzzleIndex));
+        Assert.Equal(-1, data.checkIsLevelFinishedForNext());
+        data.currentPuzzleIndex = 2;
+        data.IncreaseCurrentPuzzleIndex();
+        Assert.Equal((3, 12), (data.currentPuzzleIndex, data.highestPuzzleIndex));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void AdsAreRemovedBelowTheirIndexesOrByPurchase_AndThePurchaseStaysOnItsDevice()
+    {
+        Start();
+        var data = GameDataController.instance;
+        data.highestPuzzleIndex = RemoteConfigController.banner_ads_begin - 1;
+        Assert.True(data.isAdsRemoved(1));
+        data.highestPuzzleIndex = RemoteConfigController.interstitial_ads_begin - 1;
+        Assert.False(data.isAdsRemoved(1));
+        Assert.True(data.isAdsRemoved(2));
+        data.highestPuzzleIndex = RemoteConfigController.interstitial_ads_begin;
+        Assert.False(data.isAdsRemoved(2));
+        Assert.False(data.isAdsRemoved(3));
+
+        data.RemoveAds();
+        Assert.True(data.isAdsRemoved(1) && data.isAdsRemoved(2) && ImageDownloader.instance.isAdsRemoved());
+        Engine.Quit();
+
+        string otherDevice = DataDir + "-other";
+        Directory.CreateDirectory(otherDevice);
+        File.Copy(Path.Combine(DataDir, "playerprefs.json"), Path.Combine(otherDevice, "playerprefs.json"));
+        try
+        {
+            Engine.Reset(otherDevice);
+            Engine.InternetReachability = NetworkReachability.NotReachable;
+            Start();
+            Assert.False(GameDataController.instance.isAdsRemoved());
+            Assert.False(ImageDownloader.instance.isAdsRemoved());
+        }
+        finally
+        {
+            Directory.Delete(otherDevice, true);
+        }
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void Trace_TakesEachLetterOnce_AndGoingBackDropsTheLast()
+    {
+        StartPuzzleTwo(50);
+        Pointer("K", ExecuteEvents.pointerDownHandler);
+        Pointer("A", ExecuteEvents.pointerEnterHandler);
+        Pointer("R", ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("KAR", TraceManager.instance.CollectedString);
+        Pointer("A", ExecuteEvents.pointerEnterHandler);
+        Pointer("T", ExecuteEvents.pointerEnterHandler);
+        Pointer("K", ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("KAT", TraceManager.instance.CollectedString);
+        Assert.Contains("KAT", Show());
+        Pointer("K", ExecuteEvents.pointerUpHandler);
+        Engine.Settle();
+
+        Assert.Equal(string.Empty, TraceManager.instance.CollectedString);
+        Assert.Equal(new[] { 1 }, GameDataController.instance.foundPuzzleWordIndexes);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void WrongWords_HighlightTheHintButtonOnTheThird_AndBringNoWatchButtonWhileHintsArePaid()
+    {
+        StartPuzzleTwo(RemoteConfigController.RandomHintCost);
+        Transform hint = LevelManager.instance.HintButton.transform;
+        for (int i = 1; i <= 5; i++)
+        {
+            Pointer("T", ExecuteEvents.pointerDownHandler);
+            Pointer("R", ExecuteEvents.pointerEnterHandler);
+            Pointer("R", ExecuteEvents.pointerUpHandler);
+            Engine.RunFor(0.1f);
+            Assert.Equal(i == 3, hint.localScale.x > 1f);
+            Engine.Settle();
+            if (i == 3)
+            {
+                Do("swipe TAK");
+            }
+        }
+        Assert.False(WatchButtonController.instance.showWathcButtonInGame);
+        Assert.Equal(Vector3.zero, LevelManager.instance.WatchButtonInGame.transform.localScale);
+        AssertNoErrors();
+    }
+}
