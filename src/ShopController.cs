@@ -78,6 +78,10 @@ public class ShopController : MonoBehaviour
 
     public void OpenDontLikeAdsPanel()
     {
+        if (GameDataController.instance.isAdsRemoved())
+        {
+            return;
+        }
         SoundManager.instance.PlaySoundFx("pop");
         IAPManager.instance.GetProductInfo();
         DontLikeAdsPriceText.text = IAPManager.instance.NoadsPrice;

@@ -197,7 +197,7 @@ namespace UnityStub
         public static bool Settle(float maxSeconds = 60f)
         {
             float end = Time.unscaledTime + maxSeconds;
-            while (Busy())
+            for (int idle = 0; idle < 2; idle = Busy() ? 0 : idle + 1)
             {
                 if (Time.unscaledTime >= end - FrameDelta / 2)
                     return false;
