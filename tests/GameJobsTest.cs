@@ -24,20 +24,6 @@ public class GameJobsTest : GameTest
         return Section(screen, "grid").Count(c => c == '_');
     }
 
-    void Seed(int highestIndex, int credit = 50)
-    {
-        PlayerPrefs.SetInt("HighestPuzzleIndex", highestIndex);
-        PlayerPrefs.SetInt("Credit", credit);
-    }
-
-    void SolvePuzzle()
-    {
-        foreach (var word in LevelManager.instance.level.PuzzleWords.Where(w => !w.isFound).Select(w => w.word).ToList())
-        {
-            Do("swipe " + word);
-        }
-    }
-
     [Fact]
     public void Start_FirstRunPlaysPuzzleOneWithTheTutorial_LaterRunsOpenTheWelcomeScreen()
     {

@@ -9,8 +9,7 @@ public class GameRulesTest : GameTest
 {
     void StartPuzzleTwo(int credit)
     {
-        PlayerPrefs.SetInt("HighestPuzzleIndex", 1);
-        PlayerPrefs.SetInt("Credit", credit);
+        Seed(1, credit);
         Start();
         Do("tap Play");
     }

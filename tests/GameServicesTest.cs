@@ -24,12 +24,6 @@ public class GameServicesTest : GameTest
         return Debug.Entries.Any(e => e.message == message);
     }
 
-    void Seed(int highestIndex, int credit = 50)
-    {
-        PlayerPrefs.SetInt("HighestPuzzleIndex", highestIndex);
-        PlayerPrefs.SetInt("Credit", credit);
-    }
-
     void Restart(int highestIndex, bool online = false)
     {
         PlayerPrefs.SetInt("HighestPuzzleIndex", highestIndex);
@@ -41,14 +35,6 @@ public class GameServicesTest : GameTest
             Engine.InternetReachability = NetworkReachability.NotReachable;
         }
         Start();
-    }
-
-    void Solve()
-    {
-        foreach (var word in LevelManager.instance.level.PuzzleWords.Where(w => !w.isFound).Select(w => w.word).ToList())
-        {
-            Do("swipe " + word);
-        }
     }
 
     void AssertCredit(int credit)
@@ -151,7 +137,7 @@ public class GameServicesTest : GameTest
         Assert.DoesNotContain("NoAdsButton", Show());
         Do("back");
 
-        Solve();
+        SolvePuzzle();
         Do("tap NextButton");
         Assert.DoesNotContain("DontLikeAdsPanel", Show());
         Assert.False(Logged("Interstitial ad shown"));
@@ -177,13 +163,13 @@ public class GameServicesTest : GameTest
         AssertCredit(25);
         Assert.DoesNotContain("WatchButtonInGame", Show());
 
-        Solve();
+        SolvePuzzle();
         Do("tap NextButton");
         Assert.True(BannerShowing);
         Assert.True(LayoutGap > 0f);
         Assert.False(Logged("Interstitial ad shown"));
 
-        Solve();
+        SolvePuzzle();
         Do("tap RateLaterButton");
         Do("tap CityFinishWatch2XButton");
         AssertCredit(25 + 2 * RemoteConfigController.level_finish_gift_coin);
@@ -194,7 +180,7 @@ public class GameServicesTest : GameTest
         Do("tap istanbul2");
         Do("tap PuzzleButton(Clone) 1");
         Do("tap DictionaryTutorialOkButton");
-        Solve();
+        SolvePuzzle();
         Do("tap NextButton");
         var screen = Show();
         Assert.Contains("DontLikeAdsPanel", screen);
@@ -300,7 +286,7 @@ public class GameServicesTest : GameTest
         Seed(2);
         Start();
         Do("tap Play");
-        Solve();
+        SolvePuzzle();
         Assert.Equal("RatePanel", ActiveScreen);
         Do("tap RateLaterButton");
         Assert.Equal("LevelFinishPanel", ActiveScreen);
@@ -309,12 +295,12 @@ public class GameServicesTest : GameTest
         Do("tap istanbul1");
         Do("tap PuzzleButton(Clone) 3");
         Do("tap DictionaryTutorialOkButton");
-        Solve();
+        SolvePuzzle();
         Assert.DoesNotContain("RatePanel", Show());
 
         Restart(5);
         Do("tap Play");
-        Solve();
+        SolvePuzzle();
         Assert.Contains("RatePanel", Show());
         Do("tap RateButton");
         Assert.Equal(new[] { "market://details?id=com.dorraren.wordtravelturkish" }, Application.OpenedUrls);
@@ -322,7 +308,7 @@ public class GameServicesTest : GameTest
 
         Restart(9);
         Do("tap Play");
-        Solve();
+        SolvePuzzle();
         Assert.DoesNotContain("RatePanel", Show());
         AssertNoErrors();
     }
@@ -334,14 +320,14 @@ public class GameServicesTest : GameTest
         Start();
         Do("tap Play");
         Do("tap DictionaryTutorialOkButton");
-        Solve();
+        SolvePuzzle();
         Do("tap RateNeverButton");
         Assert.Equal(1, PlayerPrefs.GetInt("DontAskAgainRatePanel"));
         Assert.Empty(Application.OpenedUrls);
 
         Restart(2);
         Do("tap Play");
-        Solve();
+        SolvePuzzle();
         Assert.DoesNotContain("RatePanel", Show());
         AssertNoErrors();
     }
@@ -406,7 +392,7 @@ public class GameServicesTest : GameTest
         PlayerPrefs.SetInt("Score", 10);
         Start();
         Do("tap Play");
-        Solve();
+        SolvePuzzle();
         Assert.Equal(20, PlayerPrefs.GetInt("Score"));
         Assert.Contains(("wordtravelturkish_score", 20L), Social.ReportedScores);
         Data.score = 5;
@@ -425,7 +411,7 @@ public class GameServicesTest : GameTest
     public void InfoPanels_SecondLevelExtraWordAndBonusWord_OpenOnce_BlockBackUntilClosed()
     {
         Start();
-        Solve();
+        SolvePuzzle();
         Do("tap NextButton");
         Assert.Contains("panels: SecondLevelInfoPanel", Show());
         Do("back");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityStub;
 using Xunit;
@@ -31,6 +32,20 @@ public abstract class GameTest : IDisposable
         var before = Output.ToString().Length;
         Host.Execute(command);
         return Output.ToString().Substring(before);
+    }
+
+    protected void Seed(int highestIndex, int credit = 50)
+    {
+        PlayerPrefs.SetInt("HighestPuzzleIndex", highestIndex);
+        PlayerPrefs.SetInt("Credit", credit);
+    }
+
+    protected void SolvePuzzle()
+    {
+        foreach (var word in LevelManager.instance.level.PuzzleWords.Where(w => !w.isFound).Select(w => w.word).ToList())
+        {
+            Do("swipe " + word);
+        }
     }
 
     protected string Show()
