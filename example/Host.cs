@@ -185,7 +185,7 @@ public class Host
         return o => Visible(o.transform) && !covered.Any(c => o.transform.IsChildOf(c));
     }
 
-    static void AppendGrid(StringBuilder s, Transform grid, Component[,] cells)
+    static void AppendGrid(StringBuilder s, Transform grid, Component[,] cells, string hidden)
     {
         if (cells == null || !grid.gameObject.activeInHierarchy || !Visible(grid) || !cells.Cast<Component>().Any(c => c != null && c.transform.parent == grid))
         {
@@ -199,7 +199,7 @@ public class Host
             {
                 var cell = cells[row, column];
                 var text = cell == null || cell.transform.parent != grid || !Visible(cell.transform) ? null : cell.GetComponentInChildren<Text>();
-                line.Append(text == null ? " " : text.enabled ? text.text : "_").Append(' ');
+                line.Append(text == null ? " " : text.enabled ? text.text : hidden).Append(' ');
             }
             s.AppendLine("  " + line.ToString().TrimEnd());
         }
@@ -235,11 +235,11 @@ public class Host
         }
         if (game != null && shown(game.glg.gameObject))
         {
-            AppendGrid(s, game.glg.transform, game.GridCellObjects);
+            AppendGrid(s, game.glg.transform, game.GridCellObjects, "_");
         }
         if (creator != null)
         {
-            AppendGrid(s, creator.glg.transform, creator.GridCellObjects == null ? null : ToComponents(creator.GridCellObjects));
+            AppendGrid(s, creator.glg.transform, creator.GridCellObjects == null ? null : ToComponents(creator.GridCellObjects), ".");
         }
         if (letters != null && shown(letters.gameObject) && letters.gameObject.activeInHierarchy)
         {

@@ -69,7 +69,7 @@ public class ToolsTest : GameTest
         var rows = first.Split('/');
         var grown = new[] { new string('.', rows[0].Length + 2) }.Concat(rows.Select(r => "." + r + ".")).Append(new string('.', rows[0].Length + 2)).ToList();
         Assert.Equal(string.Join("/", grown), Drawn(ui));
-        Assert.Contains("grid:\n" + string.Concat(grown.Select(r => "  " + string.Join(" ", r.Replace('.', '_').ToCharArray()) + "\n")), Show());
+        Assert.Contains("grid:\n" + string.Concat(grown.Select(r => "  " + string.Join(" ", r.ToCharArray()) + "\n")), Show());
 
         Call("LevelCreatorUI.EnBastanSatirSil");
         Call("LevelCreatorUI.EnBastanSutunSil");
