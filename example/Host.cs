@@ -147,6 +147,10 @@ public class Host
 
     void Call(string target, string[] args)
     {
+        if (Engine.ActiveSceneName != "Tools")
+        {
+            throw new Exception("call reaches the tools only; in the game, tap");
+        }
         var dot = target.LastIndexOf('.');
         var type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? throw new Exception("no type " + target.Substring(0, dot));
         var component = UnityEngine.Object.FindObjectOfType(type) as MonoBehaviour ?? throw new Exception("no " + type.Name + " in the scene");

@@ -76,6 +76,7 @@ public static partial class Scenes
         lm.ControlsPanel = Make("Controls", game.transform);
         Add<Image>("LetterContainerBG", lm.ControlsPanel.transform);
         lm.LetterContainerCanvasGroup = Add<CanvasGroup>("LetterContainer", lm.ControlsPanel.transform);
+        lm.LetterContainerCanvasGroup.gameObject.AddComponent<RadialLayout>().fDistance = 200;
         lm.CollectedStringPanel = Add<Image>("CollectedStringPanel", game.transform, false);
         MakeText("Text", lm.CollectedStringPanel.transform);
         lm.CollectedStringObjectsPanel = Make("CollectedStringObjects", game.transform);

@@ -2,6 +2,10 @@ using System;
 using UnityStub;
 
 Engine.Reset();
+if (Environment.GetEnvironmentVariable("PROMO_SERVER_URL") == null)
+{
+    Engine.InternetReachability = UnityEngine.NetworkReachability.NotReachable;
+}
 Scenes.RegisterAll();
 Engine.LoadScene(args.Length > 0 && args[0] == "tools" ? "Tools" : "Loader");
 Engine.Settle();

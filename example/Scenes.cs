@@ -10,7 +10,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Loader", BuildLoader);
         Engine.RegisterScene("Main", BuildMain);
-        Engine.RegisterScene("Tools", ToolsScene.Build);
+        Engine.RegisterScene("Tools", BuildTools);
     }
 
     static void BuildLoader()

@@ -137,9 +137,12 @@ public class GameJobsTest : GameTest
         Seed(1);
         Start();
         Do("tap Play");
+        Do("swipe KAR");
+        Do("tap ExtraWordInformOkButton");
         SolvePuzzle();
         var screen = Show();
         Assert.Contains("panels: FinishLevelPanel", screen);
+        Assert.Equal(51, PlayerPrefs.GetInt("Credit"));
         Assert.Contains("FinishLevelPanelLevelText: SULTANAHMET 2", screen);
         Assert.Equal(10, PlayerPrefs.GetInt("Score"));
         Do("tap NextButton");
@@ -150,7 +153,7 @@ public class GameJobsTest : GameTest
         Do("tap RateLaterButton");
         Assert.Contains("CityFinishInfoPanel/Text: SULTANAHMET BÖLÜMÜNÜ BİTİRDİN!", Show());
         Do("tap CityFinishCollectButton");
-        Assert.Equal(50 + RemoteConfigController.level_finish_gift_coin, PlayerPrefs.GetInt("Credit"));
+        Assert.Equal(51 + RemoteConfigController.level_finish_gift_coin, PlayerPrefs.GetInt("Credit"));
         Do("tap NextButton");
         screen = Show();
         Assert.Contains("screen: MainLevelScreen", screen);
@@ -171,7 +174,9 @@ public class GameJobsTest : GameTest
         Restart();
         Do("tap Play");
         Do("tap BonusWordInformOkButton");
+        var credit = GameDataController.instance.credit;
         SolvePuzzle();
+        Assert.Equal(credit + "ERİK".Length, PlayerPrefs.GetInt("Credit"));
         Do("tap CityFinishCollectButton");
         Do("tap NextButton");
         Assert.Contains("GameOverPanel", Show());
@@ -234,6 +239,8 @@ public class GameJobsTest : GameTest
 
         Do("tap PuzzleButton(Clone) 1");
         Assert.Contains("LevelNameText: GALATA 1", Show());
+        Do("swipe AŞ");
+        Do("tap ExtraWordInformOkButton");
         SolvePuzzle();
         Assert.Contains("FinishLevelPanel", Show());
         Assert.Equal(40, PlayerPrefs.GetInt("Score"));

@@ -55,21 +55,10 @@ public class GameRulesTest : GameTest
     }
 
     [Fact]
-    public void AdsAreRemovedBelowTheirIndexesOrByPurchase_AndThePurchaseStaysOnItsDevice()
+    public void ANoAdsPurchaseStaysOnItsDevice()
     {
         Start();
-        var data = GameDataController.instance;
-        data.highestPuzzleIndex = RemoteConfigController.banner_ads_begin - 1;
-        Assert.True(data.isAdsRemoved(1));
-        data.highestPuzzleIndex = RemoteConfigController.interstitial_ads_begin - 1;
-        Assert.False(data.isAdsRemoved(1));
-        Assert.True(data.isAdsRemoved(2));
-        data.highestPuzzleIndex = RemoteConfigController.interstitial_ads_begin;
-        Assert.False(data.isAdsRemoved(2));
-        Assert.False(data.isAdsRemoved(3));
-
-        data.RemoveAds();
-        Assert.True(data.isAdsRemoved(1) && data.isAdsRemoved(2) && ImageDownloader.instance.isAdsRemoved());
+        GameDataController.instance.RemoveAds();
         Engine.Quit();
 
         string otherDevice = DataDir + "-other";
@@ -87,6 +76,23 @@ public class GameRulesTest : GameTest
         {
             Directory.Delete(otherDevice, true);
         }
+        Restart();
+        Assert.True(GameDataController.instance.isAdsRemoved() && ImageDownloader.instance.isAdsRemoved());
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void WordsCompletedByHints_CountAsFound_AndFinishThePuzzle()
+    {
+        StartPuzzleTwo(4 * RemoteConfigController.RandomHintCost);
+        Do("swipe KART");
+        for (int i = 0; i < 4; i++)
+        {
+            Do("tap HintButton");
+        }
+        Assert.All(LevelManager.instance.level.PuzzleWords, w => Assert.True(w.isFound));
+        Assert.Contains("panels: FinishLevelPanel", Show());
+        Assert.Equal(0, PlayerPrefs.GetInt("Credit"));
         AssertNoErrors();
     }
 

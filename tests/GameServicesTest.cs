@@ -243,14 +243,15 @@ public class GameServicesTest : GameTest
         Assert.Contains("OfferWallCoinText: 50", Show());
         Do("tap OfferWallCloseButton");
         AssertCredit(50);
-        Do("call IronSourceController.CheckOfferWallCredits");
+        Do("wait 120");
         Assert.Contains("OfferWallCoinText: 50", Show());
         Do("tap OfferWallCollectButton");
         AssertCredit(100);
         Assert.Equal("WelcomeScreen", ActiveScreen);
-        Do("call IronSourceController.CheckOfferWallCredits");
-        Assert.DoesNotContain("OfferWallPanel", Show());
-        AssertCredit(100);
+        Do("tap OfferWallButton");
+        Assert.Contains("OfferWallCoinText: 50", Show());
+        Do("tap OfferWallCollectButton");
+        AssertCredit(150);
         AssertNoErrors();
     }
 
@@ -530,6 +531,11 @@ public class GameServicesTest : GameTest
                 catch (SocketException) when (tries < 100)
                 {
                     System.Threading.Thread.Sleep(50);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
                 }
             }
         }

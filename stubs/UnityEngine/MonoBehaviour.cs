@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null)
+            if (routine != null && ReferenceEquals(routine.owner, this))
                 routine.done = true;
         }
 

@@ -117,7 +117,6 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        public static readonly List<string> Played = new List<string>();
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
@@ -132,13 +131,10 @@ namespace UnityEngine
                 return;
             playing = true;
             endTime = Time.unscaledTime + clip.length;
-            Played.Add(clip.name);
         }
 
         public void PlayOneShot(AudioClip shot)
         {
-            if (shot != null)
-                Played.Add(shot.name);
         }
     }
 

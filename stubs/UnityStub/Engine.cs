@@ -75,7 +75,6 @@ namespace UnityStub
             Debug.ErrorCount = 0;
             Application.OpenedUrls.Clear();
             Application.QuitRequested = false;
-            AudioSource.Played.Clear();
             Resources.Clear();
             Application.persistentDataPath = Path.GetFullPath(dataPath ?? Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "data"));
             Directory.CreateDirectory(Application.persistentDataPath);
