@@ -149,6 +149,7 @@ namespace UnityEngine
             return default;
         }
 
+        // Unity searches the object itself whatever its state, and skips deactivated children.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T own = GetComponent<T>();
