@@ -124,7 +124,7 @@ public static partial class Scenes
         screens.Add(menu);
         gm.MainMenuPanel = menu;
         lm.levelpanel = menu.GetComponent<RectTransform>();
-        gm.headerText = MakeText("Header", menu.transform, "KELİME GEZMECE");
+        gm.headerText = MakeText("Header", menu.transform);
         MakeButton("MenuBackButton", menu.transform, gm.BackButtonOnMainMenuPanel);
         MakeButton("PassportButton", menu.transform, passport.OpenPassPortPanel, "PASAPORT");
         var levels = Make("levelpanel", menu.transform);

@@ -4,7 +4,7 @@ public class LeaderBoardManager : MonoBehaviour
 {
     public static LeaderBoardManager instance = null;
 
-    private const string LeaderboardId = "wordtravelturkish_score";
+    private const string LeaderboardId = "score";
 
     void Awake()
     {

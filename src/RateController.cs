@@ -4,7 +4,6 @@ public class RateController : MonoBehaviour
 {
     public GameObject RatePanel;
 
-    private const string StoreLink = "market://details?id=com.dorraren.wordtravelturkish";
     private GameManager.Screens currentScreen;
 
     public void OpenRatePanel()
@@ -25,7 +24,7 @@ public class RateController : MonoBehaviour
     public void Rate()
     {
         PlayerPrefs.SetInt("DontAskAgainRatePanel", 1);
-        Application.OpenURL(StoreLink);
+        Application.OpenURL("market://details?id=" + Application.identifier);
         CloseRatePanel();
     }
 

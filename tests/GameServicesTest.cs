@@ -304,7 +304,7 @@ public class GameServicesTest : GameTest
         SolvePuzzle();
         Assert.Contains("RatePanel", Show());
         Do("tap RateButton");
-        Assert.Equal(new[] { "market://details?id=com.dorraren.wordtravelturkish" }, Application.OpenedUrls);
+        Assert.Equal(new[] { "market://details?id=" + Application.identifier }, Application.OpenedUrls);
         Assert.DoesNotContain("RatePanel", Show());
 
         Restart(9);
@@ -395,7 +395,7 @@ public class GameServicesTest : GameTest
         Do("tap Play");
         SolvePuzzle();
         Assert.Equal(20, PlayerPrefs.GetInt("Score"));
-        Assert.Contains(("wordtravelturkish_score", 20L), Social.ReportedScores);
+        Assert.Contains(("score", 20L), Social.ReportedScores);
         Data.score = 5;
         Data.SaveScore();
         Assert.Equal(20, PlayerPrefs.GetInt("Score"));
@@ -404,7 +404,7 @@ public class GameServicesTest : GameTest
         Do("tap NextButton");
         Do("back");
         Do("tap LeaderBoardInMainScreen");
-        Assert.Equal("wordtravelturkish_score: 20", Social.ShownLeaderboard);
+        Assert.Equal("score: 20", Social.ShownLeaderboard);
         AssertNoErrors();
     }
 

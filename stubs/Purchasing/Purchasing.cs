@@ -57,7 +57,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, storeIDs.TryGetValue(GooglePlay.Name, out string storeId) ? storeId : id));
+            products.Add(new ProductDefinition(id, storeIDs.TryGetValue(GooglePlay.Name, out string storeId) ? storeId : id, type));
             return this;
         }
     }
@@ -66,11 +66,13 @@ namespace UnityEngine.Purchasing
     {
         public readonly string id;
         public readonly string storeSpecificId;
+        internal readonly ProductType type;
 
-        internal ProductDefinition(string id, string storeSpecificId)
+        internal ProductDefinition(string id, string storeSpecificId, ProductType type)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
+            this.type = type;
         }
     }
 
@@ -160,16 +162,8 @@ namespace UnityEngine.Purchasing
 
     internal class FakeStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
-        static readonly Dictionary<string, decimal> Catalog = new Dictionary<string, decimal>
-        {
-            { "com.dorraren.wordtravelturkish.noads", 14.99m },
-            { "com.dorraren.wordtravelturkish.coinpack1", 4.99m },
-            { "com.dorraren.wordtravelturkish.coinpack2", 9.99m },
-            { "com.dorraren.wordtravelturkish.coinpack3", 19.99m },
-            { "com.dorraren.wordtravelturkish.coinpack4", 39.99m },
-            { "com.dorraren.wordtravelturkish.coinpack5", 79.99m },
-            { "com.dorraren.wordtravelturkish.coinpack6", 149.99m },
-        };
+        const decimal NonConsumablePrice = 14.99m;
+        static readonly decimal[] ConsumablePrices = { 4.99m, 9.99m, 19.99m, 39.99m, 79.99m, 149.99m };
         static readonly List<string> approved = new List<string>();
 
         readonly IStoreListener listener;
@@ -187,9 +181,10 @@ namespace UnityEngine.Purchasing
         internal FakeStore(IStoreListener listener, List<ProductDefinition> definitions)
         {
             this.listener = listener;
+            int consumables = 0;
             products = new ProductCollection(definitions.Select(d => new Product(d,
-                new ProductMetadata(Catalog.TryGetValue(d.storeSpecificId, out decimal price) ? price : 0m),
-                Catalog.ContainsKey(d.storeSpecificId))).ToArray());
+                new ProductMetadata(d.type == ProductType.NonConsumable ? NonConsumablePrice : ConsumablePrices[consumables++ % ConsumablePrices.Length]),
+                true)).ToArray());
         }
 
         public ProductCollection products { get; }

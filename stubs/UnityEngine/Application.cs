@@ -43,6 +43,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static string persistentDataPath { get; internal set; }
         public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static string identifier => "com.example.wordgame";
         public static NetworkReachability internetReachability => Engine.InternetReachability;
 
         public static void OpenURL(string url) => OpenedUrls.Add(url);
