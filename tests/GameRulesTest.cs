@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityStub;
 using Xunit;
 
@@ -19,6 +20,44 @@ public class GameRulesTest : GameTest
         Transform container = LevelManager.instance.ControlsPanel.transform.Find("LetterContainer");
         GameObject go = Enumerable.Range(0, container.childCount).Select(i => container.GetChild(i).gameObject).First(g => g.name == letter);
         ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), handler);
+    }
+
+    static void Trace(string word)
+    {
+        Pointer(word.Substring(0, 1), ExecuteEvents.pointerDownHandler);
+        foreach (char c in word.Substring(1))
+        {
+            Pointer(c.ToString(), ExecuteEvents.pointerEnterHandler);
+        }
+        Pointer(word.Substring(word.Length - 1), ExecuteEvents.pointerUpHandler);
+    }
+
+    [Fact]
+    public void AWordOfAllTheLettersCelebratesAtOnce_AFoundWordShakesInPlace()
+    {
+        StartPuzzleTwo(50);
+        GameObject celebration = LevelManager.instance.CelebrationPanel;
+        Trace("KAT");
+        Engine.RunFor(0.7f);
+        Assert.False(celebration.activeSelf);
+        Engine.Settle();
+
+        Trace("KART");
+        Engine.RunFor(0.7f);
+        Assert.True(celebration.activeSelf);
+        Assert.EndsWith("!", celebration.GetComponentInChildren<Text>().text);
+        Engine.Settle();
+        Assert.False(celebration.activeSelf);
+
+        Transform cell = LevelManager.instance.GridCellObjects[0, 1].transform;
+        Vector3 rest = cell.localPosition;
+        Trace("KART");
+        Engine.RunFor(0.3f);
+        Assert.NotEqual(rest, cell.localPosition);
+        Engine.Settle();
+        Assert.Equal(rest, cell.localPosition);
+        Assert.Equal(new[] { 0, 1 }, GameDataController.instance.foundPuzzleWordIndexes);
+        AssertNoErrors();
     }
 
     [Fact]
