@@ -112,9 +112,7 @@ public class AdsController : MonoBehaviour
         DialogYesImage.texture = downloader.promoteYes;
         DialogNoImage.texture = downloader.promoteCancel;
         SoundManager.instance.PlaySoundFx("pop");
-        currentScreen = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.DialogAdPanel;
-        PopupPanel.Open(DialogAdPanel);
+        currentScreen = PopupPanel.Open(DialogAdPanel, GameManager.Screens.DialogAdPanel);
     }
 
     public void OpenDialogAdLink()
@@ -126,7 +124,6 @@ public class AdsController : MonoBehaviour
     public void CloseDialogAdsPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = currentScreen;
-        PopupPanel.Close(DialogAdPanel);
+        PopupPanel.Close(DialogAdPanel, currentScreen);
     }
 }

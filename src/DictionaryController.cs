@@ -74,14 +74,12 @@ public class DictionaryController : MonoBehaviour
     public void CloseDictionaryPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = previousScreen;
-        PopupPanel.Close(dictionaryPanel);
+        PopupPanel.Close(dictionaryPanel, previousScreen);
     }
 
     private void OpenPanel()
     {
-        previousScreen = GameManager.instance.ActiveScreen;
-        PopupPanel.Open(dictionaryPanel);
+        previousScreen = PopupPanel.Open(dictionaryPanel, GameManager.Screens.DictionaryPanelMain);
     }
 
     private void FillWordList()

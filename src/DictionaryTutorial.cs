@@ -15,9 +15,7 @@ public class DictionaryTutorial : MonoBehaviour
     public void OpenDictionaryPanelInGame()
     {
         SoundManager.instance.PlaySoundFx("pop");
-        previousScreen = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.DictionaryTutorialPanel;
-        PopupPanel.Open(tutorialPanel);
+        previousScreen = PopupPanel.Open(tutorialPanel, GameManager.Screens.DictionaryTutorialPanel);
         Vector3 target = DictionaryController.instance.dictionarybutton.transform.position;
         pointer.transform.position = target + new Vector3(0f, 60f, 0f);
         LeanTween.move(pointer, target, 0.5f).setEaseInQuad().setLoopPingPong();
@@ -26,8 +24,7 @@ public class DictionaryTutorial : MonoBehaviour
     public void CloseDictionaryTutorialPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = previousScreen;
         LeanTween.cancel(pointer);
-        PopupPanel.Close(tutorialPanel);
+        PopupPanel.Close(tutorialPanel, previousScreen);
     }
 }

@@ -3,8 +3,10 @@ using UnityEngine.UI;
 
 public static class PopupPanel
 {
-    public static void Open(GameObject panel)
+    public static GameManager.Screens Open(GameObject panel, GameManager.Screens screen)
     {
+        GameManager.Screens before = GameManager.instance.ActiveScreen;
+        GameManager.instance.ActiveScreen = screen;
         Transform bg = panel.transform.Find("BG");
         bg.localScale = Vector2.zero;
         panel.transform.localScale = Vector2.one;
@@ -18,10 +20,12 @@ public static class PopupPanel
         {
             bg.localScale = new Vector2(val, val);
         }).setEaseOutBack();
+        return before;
     }
 
-    public static void Close(GameObject panel)
+    public static void Close(GameObject panel, GameManager.Screens screenBefore)
     {
+        GameManager.instance.ActiveScreen = screenBefore;
         Transform bg = panel.transform.Find("BG");
         Color color = panel.GetComponent<Image>().color;
         LeanTween.value(0.5f, 0f, 0.4f).setOnUpdate((float val) =>

@@ -9,16 +9,13 @@ public class RateController : MonoBehaviour
     public void OpenRatePanel()
     {
         SoundManager.instance.PlaySoundFx("pop");
-        currentScreen = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.RatePanel;
-        PopupPanel.Open(RatePanel);
+        currentScreen = PopupPanel.Open(RatePanel, GameManager.Screens.RatePanel);
     }
 
     public void CloseRatePanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = currentScreen;
-        PopupPanel.Close(RatePanel);
+        PopupPanel.Close(RatePanel, currentScreen);
     }
 
     public void Rate()

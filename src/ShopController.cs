@@ -43,16 +43,13 @@ public class ShopController : MonoBehaviour
         }
         NoAdsPriceText.text = iap.NoadsPrice;
         NoAdsButton.SetActive(!GameDataController.instance.isAdsRemoved());
-        shopScreenBefore = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.ShopPanel;
-        PopupPanel.Open(ShopPanel);
+        shopScreenBefore = PopupPanel.Open(ShopPanel, GameManager.Screens.ShopPanel);
     }
 
     public void CloseShopPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = shopScreenBefore;
-        PopupPanel.Close(ShopPanel);
+        PopupPanel.Close(ShopPanel, shopScreenBefore);
     }
 
     public void OpenVideoPanel()
@@ -64,16 +61,13 @@ public class ShopController : MonoBehaviour
         }
         rewardedVideoSource = RewardedVideoSource.VideoPanel;
         VideoRewardText.text = VideoRewardCoin + " ALTIN KAZAN!";
-        watchScreenBefore = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.WatchPanel;
-        PopupPanel.Open(WatchPanel);
+        watchScreenBefore = PopupPanel.Open(WatchPanel, GameManager.Screens.WatchPanel);
     }
 
     public void CloseVideoPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = watchScreenBefore;
-        PopupPanel.Close(WatchPanel);
+        PopupPanel.Close(WatchPanel, watchScreenBefore);
     }
 
     public void OpenDontLikeAdsPanel()
@@ -85,16 +79,13 @@ public class ShopController : MonoBehaviour
         SoundManager.instance.PlaySoundFx("pop");
         IAPManager.instance.GetProductInfo();
         DontLikeAdsPriceText.text = IAPManager.instance.NoadsPrice;
-        dontLikeAdsScreenBefore = GameManager.instance.ActiveScreen;
-        GameManager.instance.ActiveScreen = GameManager.Screens.DontLikeAdsPanel;
-        PopupPanel.Open(DontLikeAdsPanel);
+        dontLikeAdsScreenBefore = PopupPanel.Open(DontLikeAdsPanel, GameManager.Screens.DontLikeAdsPanel);
     }
 
     public void CloseDontLikeAdsPanel()
     {
         SoundManager.instance.PlayButtonClick();
-        GameManager.instance.ActiveScreen = dontLikeAdsScreenBefore;
-        PopupPanel.Close(DontLikeAdsPanel);
+        PopupPanel.Close(DontLikeAdsPanel, dontLikeAdsScreenBefore);
     }
 
     public void WatchRevardedVideo()
