@@ -92,13 +92,12 @@ namespace UnityEngine.Purchasing
     {
         public readonly ProductDefinition definition;
         public readonly ProductMetadata metadata;
-        public readonly bool availableToPurchase;
+        public readonly bool availableToPurchase = true;
 
-        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
+        internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
             this.definition = definition;
             this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
         }
     }
 
@@ -183,8 +182,7 @@ namespace UnityEngine.Purchasing
             this.listener = listener;
             int consumables = 0;
             products = new ProductCollection(definitions.Select(d => new Product(d,
-                new ProductMetadata(d.type == ProductType.NonConsumable ? NonConsumablePrice : ConsumablePrices[consumables++ % ConsumablePrices.Length]),
-                true)).ToArray());
+                new ProductMetadata(d.type == ProductType.NonConsumable ? NonConsumablePrice : ConsumablePrices[consumables++ % ConsumablePrices.Length]))).ToArray());
         }
 
         public ProductCollection products { get; }
