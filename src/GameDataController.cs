@@ -81,6 +81,7 @@ public class GameDataController : MonoBehaviour
         {
             // Instantiate returns a clone, so changes made during play do not touch the list
             // entry.
+            setCurrentPuzzleIndex();
             return Instantiate(puzzleList[currentPuzzleIndex]);
         }
         catch (Exception e)
@@ -111,6 +112,7 @@ public class GameDataController : MonoBehaviour
             highestPuzzleIndex = currentPuzzleIndex;
             PlayerPrefs.SetInt("HighestPuzzleIndex", highestPuzzleIndex);
         }
+        setCurrentPuzzleIndex();
     }
 
     /// <summary>
@@ -627,7 +629,7 @@ public class GameDataController : MonoBehaviour
             else
             {
                 var ds = RemoteConfigController.noti_type_1.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-                description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[currentPuzzleIndex].puzzleUpperDisplay); ;
+                description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[Math.Max(currentPuzzleIndex, 0)].puzzleUpperDisplay); ;
             }
 
         }
@@ -696,7 +698,7 @@ public class GameDataController : MonoBehaviour
         else
         {
             var ds = RemoteConfigController.noti_type_1.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-            description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[currentPuzzleIndex].puzzleUpperDisplay);
+            description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[Math.Max(currentPuzzleIndex, 0)].puzzleUpperDisplay);
 
         }
 

@@ -527,9 +527,8 @@ public class LevelManager : MonoBehaviour
 						Image o = GridCellObjects [i, j];
 						Color c = o.color;
 						LeanTween.value (0, 100, 0.2f).setEaseInCirc ().setOnUpdate ((val) => {
-							// c is a local copy of the colour and is never written back to the
-							// Image, so only the slide and scale show on screen.
 							c.a = 1f - val / 100f;
+							o.color = c;
 							o.transform.localPosition = new Vector2 (o.transform.localPosition.x, o.transform.localPosition.y - val);
 						}).setOnComplete (() => {
 							o.transform.localScale = Vector2.zero;
@@ -709,6 +708,12 @@ public class LevelManager : MonoBehaviour
 					cell = GridCellObjects[index + w.startRow, w.startColumn];
 				}
 				cell.gameObject.GetComponentInChildren<Text>().enabled = true;
+				Transform coin = cell.transform.Find("coin");
+				if (coin != null)
+				{
+					coin.SetParent(null);
+					Destroy(coin.gameObject);
+				}
 				if (isDarkLevel())
 				{
 					cell.gameObject.GetComponentInChildren<Text>().color = Color.white;
@@ -835,7 +840,6 @@ public class LevelManager : MonoBehaviour
 			textobject.transform.SetParent (CollectedStringObjectsPanel.transform, false);
 			float from = textobject.GetComponent<RectTransform> ().rect.height;
 			float to = glg.cellSize.x;
-			Vector2 sizeDelta = textobject.GetComponent<RectTransform> ().sizeDelta;
 
 			// A "highlight" left on the cell from the last-word nudge is detached first, so Find
 			// never returns it again before Destroy takes effect.
@@ -845,10 +849,8 @@ public class LevelManager : MonoBehaviour
 				Destroy (highLight.gameObject);
 			}
 			LeanTween.value (from, to, 0.35f).setOnUpdate ((val) => {
-				// The lambda changes only its local sizeDelta copy. The visible effect of this
-				// tween is reparenting the letter to the canvas so it can leave the panel.
 				textobject.transform.SetParent(canvas.transform);
-				sizeDelta = new Vector2 (val, val);
+				textobject.GetComponent<RectTransform> ().sizeDelta = new Vector2 (val, val);
 			}).setDelay(0.1f + .05f * i);
 			LeanTween.move(textobject, g.transform.position, 0.35f).setEaseInQuad().setDelay(0.1f + .05f*i).setOnComplete(() =>
 			{
@@ -1007,9 +1009,8 @@ public class LevelManager : MonoBehaviour
 			{
 				Vector3 canvasScale = this.ShopButton.GetComponentInParent<Canvas>().transform.localScale;
 				float wi = ShopButton.GetComponent<RectTransform>().rect.width / 2f * canvasScale.x;
-				// The offset here is subtracted, so this target is the shop button's position
-				// shifted right and down. PopulateWordInPuzzle uses left and up instead.
-				shopposition = (Vector2)this.ShopButton.transform.position - new Vector2(-wi, wi);
+				float wiy = ShopButton.GetComponent<RectTransform>().rect.height / 2f * canvasScale.y;
+				shopposition = (Vector2)this.ShopButton.transform.position + new Vector2(-wi, wiy);
 			}
 		}
 		SoundManager.instance.PlayWordsGoToPuzzle ();
@@ -1212,13 +1213,11 @@ public class LevelManager : MonoBehaviour
 			textobject.GetComponent<Text> ().text = word [i].ToString ();
 			textobject.transform.SetParent (CollectedStringObjectsPanel.transform, false);
 			float from = textobject.GetComponent<RectTransform> ().rect.height;
-			// The target size depends on the bag's half width minus 100, but like the grid version
-			// it only feeds a local copy.
+			// The target size depends on the bag's half width minus 100.
 			float to = wi - 100;
-			Vector2 sizeDelta = textobject.GetComponent<RectTransform> ().sizeDelta;
 			LeanTween.value (from, to, 0.35f).setOnUpdate ((val) => {
 				textobject.transform.SetParent(canvas.transform);
-				sizeDelta = new Vector2 (val, val);
+				textobject.GetComponent<RectTransform> ().sizeDelta = new Vector2 (val, val);
 			});
 			LeanTween.move (textobject, WordbagButtonposition, 0.35f).setEaseInQuad ().setOnComplete (() => {
 				Destroy (textobject);
@@ -1308,6 +1307,7 @@ public class LevelManager : MonoBehaviour
 			// two crossing words.
 			GameDataController.instance.HintWordIndexes.Add (hintCell.GetComponent<GridCellController> ().wordIndex);
 			GameDataController.instance.HintWordCharcterIndexes.Add (hintCell.GetComponent<GridCellController> ().charIndex);
+			GameDataController.instance.SetPuzzleState ();
 
 
 			hintCell.transform.localScale = Vector2.one;
@@ -2169,12 +2169,10 @@ public class LevelManager : MonoBehaviour
 			HintButton.enabled = true;
 			ShopButton.enabled = true;
 		}
-		// cg copies the alpha value, so setting it in the tween does not change the CanvasGroup;
-		// only the scale animates.
-		float cg = extraWordPanel.GetComponent<CanvasGroup> ().alpha;
+		CanvasGroup cg = extraWordPanel.GetComponent<CanvasGroup> ();
 		LeanTween.value (from, to, 0.5f).setEase (tweenType).setOnUpdate ((val) => {
 			extraWordPanel.transform.localScale = new Vector2 (val, val);
-			cg = val;
+			cg.alpha = val;
 		});
 
 	}
@@ -2188,10 +2186,10 @@ public class LevelManager : MonoBehaviour
 		ShuffleButton.enabled = true;
 		HintButton.enabled = true;
 		ShopButton.enabled = true;
-		float cg = extraWordPanel.GetComponent<CanvasGroup> ().alpha;
+		CanvasGroup cg = extraWordPanel.GetComponent<CanvasGroup> ();
 		LeanTween.value (1f, 0f, 0.5f).setEaseInBack ().setOnUpdate ((val) => {
 			extraWordPanel.transform.localScale = new Vector2 (val, val);
-			cg = val;
+			cg.alpha = val;
 		});
 
 	}

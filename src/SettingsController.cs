@@ -128,8 +128,9 @@ public class SettingsController : MonoBehaviour {
         });
     }
     public void ShopButtonOnSettings() {
-        // Shrinks the whole panel rather than BG, and leaves ActiveScreen set to SettingsPanel
-        // when the shop opens.
+        // Shrinks the whole panel rather than BG, and puts back the screen from before Settings, so
+        // the shop returns there when it closes.
+        GameManager.instance.ActiveScreen = currentScreen;
         LeanTween.value(1f, 0f, .3f).setOnUpdate((float val) => {
             SettingsPanel.gameObject.transform.localScale = new Vector2(val, val);
         }).setEaseInBack().

@@ -174,9 +174,18 @@ public class GameJobsTest : GameTest
         Restart();
         Do("tap Play");
         Do("tap BonusWordInformOkButton");
+        var bonus = LevelManager.instance.level.PuzzleWords.Single(w => w.isBonusWord).word;
+        foreach (var word in LevelManager.instance.level.PuzzleWords.Where(w => !w.isBonusWord))
+        {
+            Do("swipe " + word.word);
+        }
+        Do("tap HintButton");
+        Do("tap HintButton");
+        Restart();
+        Do("tap Play");
         var credit = GameDataController.instance.credit;
-        SolvePuzzle();
-        Assert.Equal(credit + "ERİK".Length, PlayerPrefs.GetInt("Credit"));
+        Do("swipe " + bonus);
+        Assert.Equal(credit + bonus.Length - 2, PlayerPrefs.GetInt("Credit"));
         Do("tap CityFinishCollectButton");
         Do("tap NextButton");
         Assert.Contains("GameOverPanel", Show());
@@ -195,9 +204,9 @@ public class GameJobsTest : GameTest
         Start();
         Do("tap Play");
         Do("swipe KART");
-        Do("tap HintButton");
         Do("swipe KAR");
         Do("tap ExtraWordInformOkButton");
+        Do("tap HintButton");
         var grid = Section(Show(), "grid");
 
         Restart();

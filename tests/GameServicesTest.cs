@@ -85,6 +85,11 @@ public class GameServicesTest : GameTest
         Do("back");
         Assert.Equal("Gameplayscreen", ActiveScreen);
         Assert.DoesNotContain("SettingsPanel", Show());
+        Do("tap SettingsButton");
+        Do("tap SettingsShopButton");
+        Do("tap ShopCloseButton");
+        Do("tap BackButton");
+        Assert.Equal("WelcomeScreen", ActiveScreen);
 
         Restart(1);
         Assert.Equal(0f, SoundManager.instance.musicSource.volume);
@@ -278,6 +283,28 @@ public class GameServicesTest : GameTest
         Do("pause");
         Assert.Empty(NotificationManager.Scheduled);
         Do("resume");
+        PlayerPrefs.SetInt("AllowNotification", 1);
+
+        Restart(Data.puzzleList.FindIndex(p => p.puzzleUpperLevel == "PARIS"));
+        Do("tap Play");
+        Do("swipe " + LevelManager.instance.level.PuzzleWords[0].word);
+        Restart();
+        var messages = Enumerable.Range(0, 4).SelectMany(i =>
+        {
+            Do("pause");
+            var scheduled = NotificationManager.Scheduled.Select(n => n.Message).ToList();
+            Do("resume");
+            return scheduled;
+        }).ToList();
+        Assert.Contains(messages, m => m.Contains("PARİS"));
+        Assert.DoesNotContain(messages, m => m.Contains("İSTANBUL"));
+
+        Restart(Data.puzzleList.Count - 1);
+        Do("tap Play");
+        Do("tap BonusWordInformOkButton");
+        SolvePuzzle();
+        Do("pause");
+        Assert.Equal(2, NotificationManager.Scheduled.Count);
         AssertNoErrors();
     }
 
