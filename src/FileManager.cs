@@ -214,9 +214,7 @@ public class FileManager : MonoBehaviour
         all.Sort();
         string filePath = Path.Combine(Application.persistentDataPath, "MergedList.txt");
         TextWriter tw = new StreamWriter(filePath);
-        // Writes the undeduplicated linesfile1, not the sorted distinct list in all; only words of
-        // 3 to 7 characters are kept.
-        foreach (string item in linesfile1)
+        foreach (string item in all)
         {
             if (item.Length >= 3 && item.Length <= 7)
             {

@@ -554,7 +554,7 @@ public class LevelCreatorUI : MonoBehaviour
         Debug.Log("Start...");
         string longStringFromFile = readFileIntoString(filenamefrom);
 
-        var lines = new List<string>(longStringFromFile.Split(new char[] { ',', '\n' }));
+        var lines = new List<string>(longStringFromFile.Split('\n'));
 
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
@@ -564,7 +564,7 @@ public class LevelCreatorUI : MonoBehaviour
         {
             var listofwords = item.PuzzleWords.Select(i => i.word).ToList();
 
-            // Entry i is paired with puzzle i, so fewer entries than puzzles throws.
+            // Line i is paired with puzzle i, so fewer lines than puzzles throws.
             var listofallwords = new List<string>(lines[index++].Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries)); ;
             var diff = listofallwords.Except(listofwords).ToList();
             yield return null;

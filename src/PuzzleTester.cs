@@ -346,6 +346,7 @@ public class PuzzleTester : MonoBehaviour
         for (int i = 0; i < AllPuzzles.Count; i++)
         {
             puzzleupperlevel.Add(AllPuzzles[i].puzzleUpperLevel);
+            puzzleupperleveldisplay.Add(AllPuzzles[i].puzzleUpperDisplay);
             // The last character of puzzleLevel is a level digit. The text before it must be the
             // same across each block of 9 puzzles.
             puzzlelevelname.Add(AllPuzzles[i].puzzleLevel.Substring(0, AllPuzzles[i].puzzleLevel.Length - 1));
@@ -364,7 +365,6 @@ public class PuzzleTester : MonoBehaviour
                     Debug.Log(string.Join(",", puzzleupperlevel.Distinct().ToArray()));
                     res += puzzleupperlevel.First() + " has wrong upper level" + Environment.NewLine;
                 }
-                // puzzleupperleveldisplay never gets any entries, so this branch never fires.
                 if (puzzleupperleveldisplay.Distinct().Count() > 1)
                 {
                     Debug.Log(string.Join(",", puzzleupperleveldisplay.Distinct().ToArray()));

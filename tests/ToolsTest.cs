@@ -123,10 +123,14 @@ public class ToolsTest : GameTest
         Assert.Equal(puzzles.Select(p => string.Concat(p.PuzzleWords.Select(w => (w.isBonusWord ? "(" + w.word + ")" : w.word) + ", "))),
             File.ReadAllLines(Data("words.txt")));
 
-        File.WriteAllText(Data("others.txt"), string.Join("\n", puzzles.Select((p, i) => i == 0 ? p.PuzzleWords[0].word : "ZZZ")));
+        File.WriteAllText(Data("others.txt"), string.Join("\n", puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word).Append("ZZZ" + i)))));
         Call("LevelCreatorUI.FindOtherWords others.txt others-out.txt");
-        Assert.Equal(puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word)) + " => " + (i == 0 ? "" : "ZZZ")),
+        Assert.Equal(puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word)) + " => ZZZ" + i),
             File.ReadAllLines(Data("others-out.txt")));
+        File.WriteAllText(Data("tr1.txt"), "MASA\nKALE\nAL\nKALE");
+        File.WriteAllText(Data("tr2.txt"), "ELMA\nMASA\nKALEMLER");
+        Call("FileManager.MergeTwoFile");
+        Assert.Equal(new[] { "ELMA", "KALE", "MASA" }, File.ReadAllLines(Data("MergedList.txt")));
 
         File.WriteAllText(Data("MergedAndFilteredWordList.txt"), "KALE\nELMA\nAL\nLAKE\nKEL\nMASA\nKALEM");
         Call("FileManager.Find4Words");
@@ -169,6 +173,17 @@ public class ToolsTest : GameTest
         Assert.Contains(unspellable.name + "=>" + unspellable.PuzzleWords[0].word, Section(report, "Test Generate Given Letters"));
         Assert.Contains(apart.name + " puzzle has independent parts", Section(report, "Test Puzzle Indepnedent Parts"));
         Assert.Equal(8, report.Split("<<<<<<<<<<<< ").Count(s => s.Contains("PASSED")));
+
+        tester.AllPuzzles = Enumerable.Range(0, 54).Select(i => Object.Instantiate(set[2])).ToList();
+        for (int i = 0; i < 54; i++)
+        {
+            tester.AllPuzzles[i].puzzleLevel = "test" + (i / 9 + 1);
+            tester.AllPuzzles[i].puzzleName = "BİR " + (i % 9 + 1);
+            tester.AllPuzzles[i].puzzleUpperDisplay = i < 53 ? "TEST" : "DENEME";
+        }
+        Do("gui Run All Tests");
+        report = Debug.Entries.Last(e => e.message.Contains("<<<<<<<<<<<< Test Duplicate Puzzles")).message;
+        Assert.Equal("Test Puzzle's MetaData >>>>>>>>>>>>\nTEST has wrong upper level display\n", Section(report, "Test Puzzle's MetaData").Replace("\r", ""));
         AssertNoErrors();
     }
 
