@@ -2,7 +2,7 @@ using System;
 using UnityStub;
 
 Engine.Reset();
-if (Environment.GetEnvironmentVariable("PROMO_SERVER_URL") == null)
+if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROMO_SERVER_URL")))
 {
     Engine.InternetReachability = UnityEngine.NetworkReachability.NotReachable;
 }
