@@ -19,8 +19,7 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork,
+        ReachableViaLocalAreaNetwork = 2,
     }
 
     public enum KeyCode
@@ -31,8 +30,7 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
+        Warning = 2,
         Log,
         Exception,
     }

@@ -15,7 +15,7 @@ namespace UnityEngine
             hooks = Hooks.For(GetType());
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public Coroutine StartCoroutine(string methodName)
         {
@@ -25,7 +25,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -33,8 +33,6 @@ namespace UnityEngine
             if (routine != null && ReferenceEquals(routine.owner, this))
                 routine.done = true;
         }
-
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
     }
 
     public class YieldInstruction
@@ -45,7 +43,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method;
         internal bool done;
         internal object wait;
         internal Coroutine waiter;

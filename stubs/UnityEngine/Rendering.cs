@@ -15,13 +15,6 @@ namespace UnityEngine
     {
         UpperLeft,
         UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight,
     }
 
     public sealed class Camera : Behaviour
@@ -51,7 +44,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 
     public sealed class SpriteRenderer : Component
@@ -112,7 +104,6 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; internal set; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -121,16 +112,14 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         bool playing;
-        float endTime;
 
-        public bool isPlaying => playing && (loop || Time.unscaledTime < endTime);
+        public bool isPlaying => playing;
 
         public void Play()
         {
             if (clip == null)
                 return;
             playing = true;
-            endTime = Time.unscaledTime + clip.length;
         }
 
         public void PlayOneShot(AudioClip shot)

@@ -92,7 +92,7 @@ namespace UnityEngine
                 Serial.FillNulls(asset);
             }
             else if (ext == ".wav")
-                asset = new AudioClip { length = WavLength(data) };
+                asset = new AudioClip();
             else if (ext == ".png" || ext == ".jpg")
             {
                 (int w, int h) = Texture2D.ImageSize(data);
@@ -102,19 +102,6 @@ namespace UnityEngine
                 asset = new TextAsset { data = data };
             asset.name = name;
             return asset;
-        }
-
-        static float WavLength(byte[] b)
-        {
-            if (b.Length < 44)
-                return 0;
-            int byteRate = BitConverter.ToInt32(b, 28);
-            for (int i = 12; i + 8 <= b.Length; i += 8 + BitConverter.ToInt32(b, i + 4))
-            {
-                if (Encoding.ASCII.GetString(b, i, 4) == "data")
-                    return byteRate > 0 ? BitConverter.ToInt32(b, i + 4) / (float)byteRate : 0;
-            }
-            return 0;
         }
     }
 

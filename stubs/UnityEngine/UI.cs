@@ -18,7 +18,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -82,13 +81,11 @@ namespace UnityEngine.UI
         {
             Flexible,
             FixedColumnCount,
-            FixedRowCount,
         }
 
         public enum Axis
         {
             Horizontal,
-            Vertical,
         }
 
         public Vector2 cellSize = new Vector2(100, 100);
@@ -112,20 +109,17 @@ namespace UnityEngine.UI
             Vector2 step = cellSize + spacing;
             int n = items.Count;
             int columns = constraint == Constraint.FixedColumnCount ? constraintCount
-                : constraint == Constraint.FixedRowCount ? Mathf.CeilToInt(n / (float)constraintCount)
                 : Math.Max(1, (int)((r.width + spacing.x) / step.x));
             columns = Math.Max(1, Math.Min(columns, n));
-            int rows = Mathf.CeilToInt(n / (float)columns);
-            float w = columns * step.x - spacing.x, h = rows * step.y - spacing.y;
-            float left = r.xMin + (r.width - w) * ((int)childAlignment % 3) / 2f;
-            float top = r.yMax - (r.height - h) * ((int)childAlignment / 3) / 2f;
+            float w = columns * step.x - spacing.x;
+            float left = r.xMin + (r.width - w) * (int)childAlignment / 2f;
             for (int i = 0; i < n; i++)
             {
-                int col = startAxis == Axis.Horizontal ? i % columns : i / rows;
-                int row = startAxis == Axis.Horizontal ? i / columns : i % rows;
+                int col = i % columns;
+                int row = i / columns;
                 items[i].sizeDelta = cellSize;
                 Vector3 p = items[i].localPosition;
-                items[i].localPosition = new Vector3(left + col * step.x + cellSize.x / 2, top - row * step.y - cellSize.y / 2, p.z);
+                items[i].localPosition = new Vector3(left + col * step.x + cellSize.x / 2, r.yMax - row * step.y - cellSize.y / 2, p.z);
             }
         }
     }

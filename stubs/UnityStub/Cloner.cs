@@ -11,7 +11,7 @@ namespace UnityStub
 {
     internal static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation)
+        public static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -36,8 +36,6 @@ namespace UnityStub
                         CopyFields(from, pair.Value, map);
                 }
                 root.name = source.name + "(Clone)";
-                if (!(parent is null))
-                    root.transform.SetParent(parent, false);
                 if (place)
                 {
                     root.transform.position = position;

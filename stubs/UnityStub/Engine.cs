@@ -150,12 +150,6 @@ namespace UnityStub
             Button b = go.GetComponent<Button>();
             if (b == null || !b.enabled || !b.interactable)
                 return false;
-            for (Transform t = go.transform; !(t is null); t = t.parent)
-            {
-                CanvasGroup g = t.GetComponent<CanvasGroup>();
-                if (g != null && !g.interactable)
-                    return false;
-            }
             try
             {
                 b.onClick.Invoke();
@@ -248,7 +242,7 @@ namespace UnityStub
                 {
                     b.started = true;
                     if (Call(b, b.hooks.Start) is IEnumerator routine)
-                        StartCoroutine(b, routine, null);
+                        StartCoroutine(b, routine);
                 }
             }
             int count = behaviours.Count;
@@ -327,7 +321,7 @@ namespace UnityStub
             if (b.destroyed)
                 return;
             if (!b.gameObject.activeInHierarchy)
-                StopCoroutines(b, null);
+                StopCoroutines(b);
             if (building || cloning > 0)
                 return;
             bool live = b.gameObject.activeInHierarchy && !b.gameObject.IsAsset;
@@ -361,7 +355,7 @@ namespace UnityStub
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
                 throw new NullReferenceException("routine is null");
@@ -370,17 +364,17 @@ namespace UnityStub
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Advance(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string method)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
             {
-                if (ReferenceEquals(c.owner, owner) && (method == null || c.method == method))
+                if (ReferenceEquals(c.owner, owner))
                     c.done = true;
             }
         }
@@ -484,7 +478,7 @@ namespace UnityStub
         {
             if (c is MonoBehaviour b)
             {
-                StopCoroutines(b, null);
+                StopCoroutines(b);
                 if (b.live)
                 {
                     b.live = false;
