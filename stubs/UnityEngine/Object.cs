@@ -71,10 +71,6 @@ namespace UnityEngine
         bool active = true;
         readonly RectTransform rect;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -50,7 +50,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles
         {
             get => m_LocalRotation.eulerAngles;
-            set => m_LocalRotation = Quaternion.Euler(value);
         }
 
         internal Vector3 lossyScale => parentT is null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale);
