@@ -149,8 +149,11 @@ public class GameJobsTest : GameTest
         Assert.Contains("LevelNameText: SULTANAHMET 3", Show());
         Assert.Equal(2, PlayerPrefs.GetInt("HighestPuzzleIndex"));
 
+        PlayerPrefs.SetInt("HighestPuzzleIndex", 8);
+        Restart();
+        Do("tap Play");
+        Do("tap DictionaryTutorialOkButton");
         SolvePuzzle();
-        Do("tap RateLaterButton");
         Assert.Contains("CityFinishInfoPanel/Text: SULTANAHMET BÖLÜMÜNÜ BİTİRDİN!", Show());
         Do("tap CityFinishCollectButton");
         Assert.Equal(51 + RemoteConfigController.level_finish_gift_coin, PlayerPrefs.GetInt("Credit"));
@@ -159,29 +162,29 @@ public class GameJobsTest : GameTest
         Assert.Contains("screen: MainLevelScreen", screen);
         Assert.Contains("istanbul2/Text: GALATA\n  OpenText: AÇIK", screen.Replace("\r", string.Empty));
 
-        PlayerPrefs.SetInt("HighestPuzzleIndex", 5);
+        PlayerPrefs.SetInt("HighestPuzzleIndex", 53);
         Restart();
         Do("tap Play");
-        Do("tap DictionaryTutorialOkButton");
         SolvePuzzle();
-        Do("tap RateLaterButton");
         Do("tap CityFinishCollectButton");
         Do("tap NextButton");
         Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("Stamped-ISTANBUL")));
         Assert.Contains("paris1/Text: EYFEL KULESİ\n  OpenText: AÇIK", Show().Replace("\r", string.Empty));
 
-        PlayerPrefs.SetInt("HighestPuzzleIndex", 11);
+        PlayerPrefs.SetInt("HighestPuzzleIndex", 55);
         Restart();
         Do("tap Play");
         Do("tap BonusWordInformOkButton");
         var credit = GameDataController.instance.credit;
         SolvePuzzle();
-        Assert.Equal(credit + "ERİK".Length, PlayerPrefs.GetInt("Credit"));
+        Assert.Equal(credit + "KUL".Length, PlayerPrefs.GetInt("Credit"));
+        Do("tap NextButton");
+        SolvePuzzle();
         Do("tap CityFinishCollectButton");
         Do("tap NextButton");
         Assert.Contains("GameOverPanel", Show());
         Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("Stamped-PARIS")));
-        Assert.Equal(12, PlayerPrefs.GetInt("HighestPuzzleIndex"));
+        Assert.Equal(57, PlayerPrefs.GetInt("HighestPuzzleIndex"));
         Do("tap GameOverOkButton");
         Assert.DoesNotContain("GameOverPanel", Show());
         AssertNoErrors();
@@ -218,7 +221,7 @@ public class GameJobsTest : GameTest
     [Fact]
     public void LevelMap_ShowsLocksAndProgress_ReplaysAnEarlierPuzzleForNoCoins_AndGoesBack()
     {
-        Seed(4);
+        Seed(12);
         PlayerPrefs.SetInt("Score", 40);
         Start();
         Do("tap Play");
@@ -228,13 +231,13 @@ public class GameJobsTest : GameTest
         Assert.Contains("screen: MainLevelScreen", screen);
         Assert.Contains("istanbul1/Text: SULTANAHMET\n  OpenText: AÇIK\n", screen);
         Assert.Contains("istanbul2/Text: GALATA\n  OpenText: AÇIK\n  percentageText: 33 %\n", screen);
-        Assert.Contains("paris1/Text: EYFEL KULESİ\n  paris4/Text: LUVR\n", screen);
+        Assert.Contains("istanbul6/Text: ADALAR\n  CityName: PARİS\n  paris1/Text: EYFEL KULESİ\nbuttons:", screen);
 
         Do("tap istanbul2");
         Assert.Contains("screen: SubLevelScreen", Show());
         var buttons = GameManager.instance.GridLayout.GetComponentsInChildren<PuzzleButton>();
-        Assert.Equal(new[] { false, false, true }, buttons.Select(b => b.lockImage.gameObject.activeSelf));
-        Assert.Equal(buttons[0].lastPuzzleBg, buttons[1].GetComponent<Image>().color);
+        Assert.Equal(Enumerable.Range(0, 9).Select(i => i > 3), buttons.Select(b => b.lockImage.gameObject.activeSelf));
+        Assert.Equal(buttons[0].lastPuzzleBg, buttons[3].GetComponent<Image>().color);
         Assert.NotEqual(buttons[0].lastPuzzleBg, buttons[0].GetComponent<Image>().color);
 
         Do("tap PuzzleButton(Clone) 1");
@@ -245,10 +248,9 @@ public class GameJobsTest : GameTest
         Assert.Contains("FinishLevelPanel", Show());
         Assert.Equal(40, PlayerPrefs.GetInt("Score"));
         Assert.Equal(50, PlayerPrefs.GetInt("Credit"));
-        Assert.Equal(4, PlayerPrefs.GetInt("HighestPuzzleIndex"));
+        Assert.Equal(12, PlayerPrefs.GetInt("HighestPuzzleIndex"));
 
         Do("tap NextButton");
-        Do("tap DontLikeAdsCloseButton");
         Assert.Contains("LevelNameText: GALATA 2", Show());
         Do("back");
         Assert.Contains("screen: SubLevelScreen", Show());

@@ -70,8 +70,9 @@ public class GameRulesTest : GameTest
             data.currentPuzzleIndex = i;
             return data.checkIsLevelFinished();
         });
-        Assert.Equal(new[] { 0, 0, -2, 0, 0, -3, 0, 0, -2, 0, 0, -1 }, codes);
-        data.currentPuzzleIndex = 5;
+        var expected = Enumerable.Range(0, 57).Select(i => i == 56 ? -1 : i == 53 ? -3 : i % 9 == 8 ? -2 : 0).ToList();
+        Assert.Equal(expected, codes);
+        data.currentPuzzleIndex = 53;
         data.checkIsLevelFinished();
         Assert.Equal(("paris1", "ISTANBUL"), (data.willOpenSubLevel, data.willOpenUpperLevel));
 
@@ -80,16 +81,16 @@ public class GameRulesTest : GameTest
             data.currentPuzzleIndex = i;
             return data.checkIsLevelFinishedForNext();
         });
-        Assert.Equal(new[] { 0, 0, -2, 0, 0, -3, 0, 0, -2, 0, 0 }, codesAfterMoving);
+        Assert.Equal(expected.Take(56), codesAfterMoving);
 
-        data.highestPuzzleIndex = 11;
-        data.currentPuzzleIndex = 11;
+        data.highestPuzzleIndex = 56;
+        data.currentPuzzleIndex = 56;
         data.IncreaseCurrentPuzzleIndex();
-        Assert.Equal((-1, 12), (data.currentPuzzleIndex, data.highestPuzzleIndex));
+        Assert.Equal((-1, 57), (data.currentPuzzleIndex, data.highestPuzzleIndex));
         Assert.Equal(-1, data.checkIsLevelFinishedForNext());
         data.currentPuzzleIndex = 2;
         data.IncreaseCurrentPuzzleIndex();
-        Assert.Equal((3, 12), (data.currentPuzzleIndex, data.highestPuzzleIndex));
+        Assert.Equal((3, 57), (data.currentPuzzleIndex, data.highestPuzzleIndex));
         AssertNoErrors();
     }
 

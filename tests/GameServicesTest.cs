@@ -169,17 +169,18 @@ public class GameServicesTest : GameTest
         Assert.True(LayoutGap > 0f);
         Assert.False(Logged("Interstitial ad shown"));
 
+        Restart(8);
+        Do("tap Play");
+        Do("tap DictionaryTutorialOkButton");
         SolvePuzzle();
-        Do("tap RateLaterButton");
         Do("tap CityFinishWatch2XButton");
         AssertCredit(25 + 2 * RemoteConfigController.level_finish_gift_coin);
         Assert.DoesNotContain("CityFinishCollectButton", Show());
         Do("tap NextButton");
         Assert.True(Logged("Interstitial ad shown"));
 
-        Do("tap istanbul2");
-        Do("tap PuzzleButton(Clone) 1");
-        Do("tap DictionaryTutorialOkButton");
+        Restart(3);
+        Do("tap Play");
         SolvePuzzle();
         Do("tap NextButton");
         var screen = Show();
@@ -291,11 +292,11 @@ public class GameServicesTest : GameTest
         Assert.Equal("RatePanel", ActiveScreen);
         Do("tap RateLaterButton");
         Assert.Equal("LevelFinishPanel", ActiveScreen);
-        Do("tap CityFinishCollectButton");
         Do("tap NextButton");
+        Do("tap DictionaryTutorialOkButton");
+        Do("tap LevelButton");
         Do("tap istanbul1");
         Do("tap PuzzleButton(Clone) 3");
-        Do("tap DictionaryTutorialOkButton");
         SolvePuzzle();
         Assert.DoesNotContain("RatePanel", Show());
 

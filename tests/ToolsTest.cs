@@ -141,23 +141,15 @@ public class ToolsTest : GameTest
     {
         Start("Tools");
         var tester = Find<PuzzleTester>();
-        var shipped = Find<LevelCreatorUI>().puzzles;
-        var set = shipped.Where(p => !p.PuzzleWords.Any(w => w.isBonusWord)).Take(11).Concat(shipped.Where(p => p.PuzzleWords.Any(w => w.isBonusWord)).Take(1)).ToList();
-        Assert.Equal(12, set.Count);
-        for (int i = 0; i < set.Count; i++)
-        {
-            set[i].puzzleUpperLevel = "TEST";
-            set[i].puzzleLevel = "test" + (i / 9 + 1);
-            set[i].puzzleName = (i < 9 ? "BİR " : "İKİ ") + (i % 9 + 1);
-            set[i].LevelColor = i < 9 ? "1c7baf" : "96477c";
-        }
-        tester.AllPuzzles = set;
+        var set = tester.AllPuzzles;
+        Assert.Equal(Find<LevelCreatorUI>().puzzles, set);
 
         Do("gui Run All Tests");
         var report = Debug.Entries.Last(e => e.message.Contains("<<<<<<<<<<<< Test Duplicate Puzzles")).message;
         Assert.Equal(10, report.Split("<<<<<<<<<<<< ").Count(s => s.Contains("PASSED")));
         Do("gui Print meta data");
-        Assert.Equal(new[] { "TEST", "\tBİR", "\tİKİ" }, File.ReadAllLines(Data("PuzzleMetaDataInfos.txt")));
+        Assert.Equal(new[] { "ISTANBUL", "\tSULTANAHMET", "\tGALATA", "\tKAPALIÇARŞI", "\tBOĞAZ", "\tKIZ KULESİ", "\tADALAR", "PARIS", "\tEYFEL KULESİ" },
+            File.ReadAllLines(Data("PuzzleMetaDataInfos.txt")));
 
         var unspellable = set[0];
         unspellable.LettersInPuzzle = unspellable.LettersInPuzzle.Replace(unspellable.PuzzleWords[0].word.Substring(0, 1), "");
