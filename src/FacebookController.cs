@@ -187,8 +187,9 @@ public class FacebookController : MonoBehaviour
     {
         Debug.Log("app request result : " + result.RawResult);
 
-        // A cancelled dialog restores the panel's initial layout so the player can try again.
-        if (result.Cancelled)
+        // A cancelled or failed dialog restores the panel's initial layout so the player can try
+        // again.
+        if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
         {
             CollectButton.gameObject.SetActive(false);
             PleaseWaitText.gameObject.SetActive(false);

@@ -24,7 +24,7 @@ public class FileManager : MonoBehaviour
 
         string file1 = readFileIntoString("MergedAndFilteredWordList.txt");
 
-        List<string> linesfile1 = new List<string>(file1.Split('\n'));
+        List<string> linesfile1 = new List<string>(file1.Split('\r', '\n'));
         string filePath = Path.Combine(Application.persistentDataPath, "Word" + len + ".txt");
         TextWriter tw = new StreamWriter(filePath);
 
@@ -72,7 +72,7 @@ public class FileManager : MonoBehaviour
         // Splitting on both '\r' and '\n' leaves empty entries between CRLF pairs; those empty
         // strings are searched too.
         List<string> linesfile1 = new List<string>(file1.Split('\r', '\n'));
-        List<string> linesfile2 = new List<string>(file2.Split('\n'));
+        List<string> linesfile2 = new List<string>(file2.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
         Debug.Log("lines.Count :" + linesfile1.Count);
         Debug.Log("lines2.Count :" + linesfile2.Count);
 
@@ -205,8 +205,8 @@ public class FileManager : MonoBehaviour
         string file1 = readFileIntoString("tr1.txt");
         string file2 = readFileIntoString("tr2.txt");
         yield return null;
-        List<string> linesfile1 = new List<string>(file1.Split('\n'));
-        List<string> linesfile2 = new List<string>(file2.Split('\n'));
+        List<string> linesfile1 = new List<string>(file1.Split('\r', '\n'));
+        List<string> linesfile2 = new List<string>(file2.Split('\r', '\n'));
 
         linesfile1.InsertRange(0, linesfile2);
 

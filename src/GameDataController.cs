@@ -510,7 +510,7 @@ public class GameDataController : MonoBehaviour
                 return true;
             }
 
-            return true;
+            return false;
         }
         return false;
     }
@@ -715,9 +715,9 @@ public class GameDataController : MonoBehaviour
     {
         DateTime day = DateTime.Today;
 
-        // From 19:00 on, the search starts at tomorrow. At 18:30 on a Saturday the target is today
-        // at 18:55; at 19:00 it is the following Saturday.
-        if (DateTime.Now.Hour > 18)
+        // From 18:55 on, the search starts at tomorrow. At 18:30 on a Saturday the target is today
+        // at 18:55; at 18:55 it is the following Saturday.
+        if (DateTime.Now >= day.AddHours(18).AddMinutes(55))
         {
             day = day.AddDays(1);
         }

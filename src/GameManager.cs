@@ -280,10 +280,15 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+                    Texture2D loadedTexture = www.texture;
+                    bool isBlankImage = loadedTexture.width == loadedTexture.height && loadedTexture.width == 8;
+                    Destroy(loadedTexture);
                     // An 8x8 result is not applied, and the bundled sprite loaded above stays
                     // visible.
-                    if (www.texture.width == www.texture.height && www.texture.width == 8)
+                    if (isBlankImage)
                     {
+                        Destroy(texture);
+                        www.Dispose();
                         yield break;
                     }
                     else

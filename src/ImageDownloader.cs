@@ -150,7 +150,7 @@ public class ImageDownloader : MonoBehaviour
            
             yield return StartCoroutine(downloadDialogImages());
 
-            isReadyToSetDialogImages = true;
+            isReadyToSetDialogImages = isDialogFileDownLoadCompleted;
         }
     }
 
@@ -192,6 +192,7 @@ public class ImageDownloader : MonoBehaviour
         {
             fullPath = serverURL + defaultFileName;
         }
+        uwr.Dispose();
 
         //Load file from server
         UnityWebRequest www = UnityWebRequest.Get(fullPath);
@@ -200,10 +201,12 @@ public class ImageDownloader : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            www.Dispose();
             yield break;
         }
 
         string longStringFromFile = www.downloadHandler.text;
+        www.Dispose();
 
         if (!String.IsNullOrEmpty(longStringFromFile))
         {
@@ -289,6 +292,7 @@ app1Name = lines[0];
         {
             fullPath = serverDialogURL + defaultFileName;
         }
+        uwr.Dispose();
 
         //Load file from server
         UnityWebRequest www = UnityWebRequest.Get(fullPath);
@@ -297,12 +301,14 @@ app1Name = lines[0];
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            www.Dispose();
             yield break;
         }
 
 
 
         string longStringFromFile = www.downloadHandler.text;
+        www.Dispose();
 
         Debug.Log(longStringFromFile);
 
@@ -433,10 +439,17 @@ app1Name = lines[0];
     {
         Texture2D texture = new Texture2D(4, 4, TextureFormat.DXT1, false);
 
-        WWW www = new WWW(url);
-
-        yield return www;
-        www.LoadImageIntoTexture(texture);
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.Log("hata var hata " + www.error);
+                isDialogFileDownLoadCompleted = false;
+                yield break;
+            }
+            www.LoadImageIntoTexture(texture);
+        }
 
 
         if (textureNumber == 1)

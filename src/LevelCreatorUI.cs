@@ -365,10 +365,9 @@ public class LevelCreatorUI : MonoBehaviour
         string longStringFromFile = readFileIntoString(filenamefrom);
         string longStringFrom7File = readFileIntoString("Deleted7extendedlist.txt");
 
-        // Here the lines are split on both \r and \n with empty lines removed. The second file is
-        // split on \n only, so its entries keep any trailing \r and its empty lines.
+        // Both files are split on \r and \n with empty lines removed.
         var lines = new List<string>(longStringFromFile.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
-        var linesofother = new List<string>(longStringFrom7File.Split(new[] { '\n' }));
+        var linesofother = new List<string>(longStringFrom7File.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
         Debug.Log("lines.Count :" + lines.Count);
         Debug.Log("lines2.Count :" + linesofother.Count);
 
@@ -401,7 +400,7 @@ public class LevelCreatorUI : MonoBehaviour
         string longStringFrom7File = readFileIntoString("_7extendedlist.txt");
 
         var linesfromremovel = new List<string>(longStringFromFile.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
-        var linesof7letterword = new List<string>(longStringFrom7File.Split(new[] { '\n' }));
+        var linesof7letterword = new List<string>(longStringFrom7File.Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
         Debug.Log("linesfromremovel.Count :" + linesfromremovel.Count);
         Debug.Log("linesof7letterword.Count :" + linesof7letterword.Count);
 
@@ -800,8 +799,7 @@ public class LevelCreatorUI : MonoBehaviour
             // Entries are sorted as strings, so "10:X" comes before "2:X".
             tw.WriteLine(string.Join(",", sl.OrderBy(q => q).ToArray()));
 
-            // Removing two characters strips the "N:" prefix only for counts 0–9.
-            tw2.WriteLine(string.Join(",", sl.OrderBy(q => q).Select(q => q.Substring(2)).ToArray()));
+            tw2.WriteLine(string.Join(",", sl.OrderBy(q => q).Select(q => q.Substring(q.IndexOf(':') + 1)).ToArray()));
         }
         tw.Close();
         tw2.Close();
@@ -817,10 +815,9 @@ public class LevelCreatorUI : MonoBehaviour
     public void NextPuzzle()
     {
         // Finds the puzzle by its letters, taking the first match. If no puzzle matches, the index
-        // goes from -1 to 0 and the first puzzle is shown. On the last puzzle, the increment runs
-        // past the array and throws.
+        // goes from -1 to 0 and the first puzzle is shown. The last puzzle is followed by the first.
         var index = Array.FindIndex(puzzles, a => a.LettersInPuzzle == puzzle.LettersInPuzzle);
-        puzzle = puzzles[++index];
+        puzzle = puzzles[++index % puzzles.Length];
         ShowPuzzle();
         PrintPuzlesInfoUI();
     }

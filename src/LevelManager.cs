@@ -1545,6 +1545,7 @@ public class LevelManager : MonoBehaviour
 			ShopButton.GetComponentInChildren<Text>().text = GameDataController.instance.credit.ToString("N0");
 			HintButton.GetComponentInChildren<Text>().text = RemoteConfigController.RandomHintCost.ToString("N0");
 			WordBagButton.GetComponentInChildren<Text>().text = string.Empty;
+			setLevelColor();
 			LevelNameText.text = level.puzzleName;
 			CloseFinishLevel();
 			StartCoroutine(ShowButtons());

@@ -153,9 +153,9 @@ public class MainMenuButton : MonoBehaviour {
         if (first <= GameDataController.instance.highestPuzzleIndex && last >= GameDataController.instance.highestPuzzleIndex) {
             isTextShown = true;
         }
-        // first and last both stay 0 when no puzzle has this level name, which also avoids showing
-        // a 0/0 percentage. A level consisting only of index 0 would meet the same test.
-        locked |= first + last == 0;//Will occur if no puzzle of targeted levelname exist
+        // isFirst stays true when no puzzle has this level name, which also avoids showing a 0/0
+        // percentage.
+        locked |= isFirst;//Will occur if no puzzle of targeted levelname exist
         per = (float)numberOfFoundPuzzles / (float)numberOfPuzzles;
     }
 }

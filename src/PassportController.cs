@@ -111,7 +111,7 @@ public class PassportController : MonoBehaviour {
                 PreButton.gameObject.SetActive(true);
                 closebutton.gameObject.SetActive(true);
             });
-        yield return null;
+        yield return new WaitForSeconds(0.5f);
     }
 
     private IEnumerator TurnPage(int pageindex) {

@@ -35,8 +35,8 @@ public class PositionTester : MonoBehaviour
             float shop_y_local = shopButton.transform.position.y / (canvasscale.y);
             float radiusOfShop = shoprectrans.rect.width / 2;
             // The target is offset by half the shop button's width on both axes, so the lower-left
-            // shift equals its radius.
-            LeanTween.move(gameObject, (Vector2)shopButton.transform.position - new Vector2(radiusOfShop, radiusOfShop), 2f);
+            // shift equals its radius in world units.
+            LeanTween.move(gameObject, (Vector2)shopButton.transform.position - new Vector2(radiusOfShop * canvasscale.x, radiusOfShop * canvasscale.y), 2f);
         }
     }
 

@@ -145,8 +145,10 @@ public class GameJobsTest : GameTest
         Assert.Equal(51, PlayerPrefs.GetInt("Credit"));
         Assert.Contains("FinishLevelPanelLevelText: SULTANAHMET 2", screen);
         Assert.Equal(10, PlayerPrefs.GetInt("Score"));
+        GameDataController.instance.puzzleList[2].LevelColor = "ff0000";
         Do("tap NextButton");
         Assert.Contains("LevelNameText: SULTANAHMET 3", Show());
+        Assert.Equal(new Color(1, 0, 0), LevelManager.instance.LevelColor);
         Assert.Equal(2, PlayerPrefs.GetInt("HighestPuzzleIndex"));
 
         PlayerPrefs.SetInt("HighestPuzzleIndex", 8);

@@ -486,6 +486,22 @@ public class GameServicesTest : GameTest
             Assert.Equal(0, ImageDownloader.instance.bannerCount);
             Assert.Equal("WelcomeScreen", ActiveScreen);
 
+            var broken = Path.Combine(DataDir, "broken-promo-server");
+            foreach (var file in Directory.GetFiles(PromoServer.Files, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith("_no.png")))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(PromoServer.Files, broken)));
+                File.Copy(file, file.Replace(PromoServer.Files, broken));
+            }
+            File.WriteAllText(Path.Combine(broken, "android", "endDialog", "wordtravelturkish_tr.txt"), "2\ncom.example.promoone\n");
+            using (var brokenServer = new PromoServer(broken))
+            {
+                Environment.SetEnvironmentVariable("PROMO_SERVER_URL", brokenServer.Url);
+                Restart(2, true);
+                Assert.Equal("WelcomeScreen", ActiveScreen);
+                Assert.False(ImageDownloader.instance.isReadyToSetDialogImages);
+            }
+            Environment.SetEnvironmentVariable("PROMO_SERVER_URL", server.Url);
+
             Restart(2, true);
             var downloader = ImageDownloader.instance;
             Assert.Equal(3, downloader.bannerCount);
@@ -529,20 +545,28 @@ public class GameServicesTest : GameTest
         readonly Process process;
         public readonly string Url;
 
-        public PromoServer()
+        public static string Files
         {
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "Game.sln")))
+            get
             {
-                root = root.Parent;
+                var root = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(root.FullName, "Game.sln")))
+                {
+                    root = root.Parent;
+                }
+                return Path.Combine(root.FullName, "stubs", "promo-server");
             }
+        }
+
+        public PromoServer(string directory = null)
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = "http://127.0.0.1:" + port + "/";
             var start = new ProcessStartInfo("python3") { RedirectStandardError = true, RedirectStandardOutput = true };
-            foreach (var arg in new[] { "-m", "http.server", port.ToString(), "--bind", "127.0.0.1", "--directory", Path.Combine(root.FullName, "stubs", "promo-server") })
+            foreach (var arg in new[] { "-m", "http.server", port.ToString(), "--bind", "127.0.0.1", "--directory", directory ?? Files })
             {
                 start.ArgumentList.Add(arg);
             }

@@ -82,6 +82,10 @@ public class ToolsTest : GameTest
         Assert.Equal(Expected(ui.puzzle), Drawn(ui));
         var info = string.Concat(ui.puzzle.PuzzleWords.Select(w => w.word + ":" + (ui.puzzles[0].PuzzleWords.Any(v => v.word == w.word) ? 1 : 0) + ", "));
         Assert.Equal(info, ui.infoText.text);
+        ui.puzzle = ui.puzzles.Last();
+        Call("LevelCreatorUI.NextPuzzle");
+        Assert.Same(ui.puzzles[0], ui.puzzle);
+        Assert.Equal(first, Drawn(ui));
         AssertNoErrors();
     }
 
@@ -127,16 +131,25 @@ public class ToolsTest : GameTest
         Call("LevelCreatorUI.FindOtherWords others.txt others-out.txt");
         Assert.Equal(puzzles.Select((p, i) => string.Join(", ", p.PuzzleWords.Select(w => w.word)) + " => ZZZ" + i),
             File.ReadAllLines(Data("others-out.txt")));
-        File.WriteAllText(Data("tr1.txt"), "MASA\nKALE\nAL\nKALE");
+        File.WriteAllText(Data("tr1.txt"), "MASA\r\nKALE\r\nAL\r\nKALE");
         File.WriteAllText(Data("tr2.txt"), "ELMA\nMASA\nKALEMLER");
         Call("FileManager.MergeTwoFile");
         Assert.Equal(new[] { "ELMA", "KALE", "MASA" }, File.ReadAllLines(Data("MergedList.txt")));
 
-        File.WriteAllText(Data("MergedAndFilteredWordList.txt"), "KALE\nELMA\nAL\nLAKE\nKEL\nMASA\nKALEM");
+        File.WriteAllText(Data("MergedAndFilteredWordList.txt"), "KALE\r\nELMA\r\nAL\r\nLAKE\r\nKEL\r\nMASA\r\nKALEM\r\n");
         Call("FileManager.Find4Words");
         Assert.Equal(new[] { "KALE", "ELMA", "LAKE", "MASA" }, File.ReadAllLines(Data("Word4.txt")));
         Call("FileManager.CreateNewFile");
         Assert.Equal(new[] { "KALE, AL, LAKE, KEL", "ELMA, AL" }, File.ReadAllLines(Data("LListof4Word.txt")));
+
+        File.WriteAllText(Data("_7extendedlist.txt"), "KALE\r\nELMA\r\nMASA\r\n");
+        File.WriteAllText(Data("Deleted7extendedlist.txt"), "KALE\r\nELMA\r\nMASA\r\n");
+        File.WriteAllText(Data("removel_list.txt"), "ELMA\r\n");
+        Call("LevelCreatorUI.DeleteWords deleted.txt");
+        Assert.Equal(new[] { "KALE", "MASA" }, File.ReadAllLines(Data("deleted.txt")));
+        File.WriteAllText(Data("long.txt"), "KALEM\r\n");
+        Call("LevelCreatorUI.FindWordsByLength long.txt long-out.txt");
+        Assert.Equal(new[] { "KALEM, KALE, ELMA" }, File.ReadAllLines(Data("long-out.txt")));
         AssertNoErrors();
     }
 

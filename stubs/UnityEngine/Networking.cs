@@ -87,7 +87,7 @@ namespace UnityEngine.Networking
         internal override void Block() => webRequest.fetch.Wait();
     }
 
-    public sealed class UnityWebRequest
+    public sealed class UnityWebRequest : IDisposable
     {
         internal Fetch fetch;
         readonly string method;
@@ -114,6 +114,10 @@ namespace UnityEngine.Networking
             if (downloadHandler != null)
                 downloadHandler.fetch = fetch;
             return new UnityWebRequestAsyncOperation { webRequest = this };
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
