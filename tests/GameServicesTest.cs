@@ -486,11 +486,13 @@ public class GameServicesTest : GameTest
             Assert.Equal(0, ImageDownloader.instance.bannerCount);
             Assert.Equal("WelcomeScreen", ActiveScreen);
 
+            var source = PromoServer.Files;
             var broken = Path.Combine(DataDir, "broken-promo-server");
-            foreach (var file in Directory.GetFiles(PromoServer.Files, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith("_no.png")))
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith("_no.png")))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(PromoServer.Files, broken)));
-                File.Copy(file, file.Replace(PromoServer.Files, broken));
+                var copy = file.Replace(source, broken);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
             }
             File.WriteAllText(Path.Combine(broken, "android", "endDialog", "wordtravelturkish_tr.txt"), "2\ncom.example.promoone\n");
             using (var brokenServer = new PromoServer(broken))
