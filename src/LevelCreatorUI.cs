@@ -722,6 +722,7 @@ public class LevelCreatorUI : MonoBehaviour
 
             yield return null;
         }
+        tw.Close();
         yield return null;
     }
 
@@ -764,12 +765,12 @@ public class LevelCreatorUI : MonoBehaviour
     public IEnumerator CheckNewList(string filenameto)
     {
         Debug.Log("Start...");
+        var lines = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "NewList.txt"));
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
         TextWriter tw = new StreamWriter(filePath);
 
         TextWriter tw2 = new StreamWriter(Path.Combine(Application.persistentDataPath, "CheckedWithoutCount.txt"));
-        var lines = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "NewList.txt"));
         foreach (var line in lines)
         {
 

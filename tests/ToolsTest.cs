@@ -150,7 +150,14 @@ public class ToolsTest : GameTest
         File.WriteAllText(Data("long.txt"), "KALEM\r\n");
         Call("LevelCreatorUI.FindWordsByLength long.txt long-out.txt");
         Assert.Equal(new[] { "KALEM, KALE, ELMA" }, File.ReadAllLines(Data("long-out.txt")));
+        File.WriteAllText(Data("AllWordIntoFile.txt"), "KALE,ELMA");
+        Call("LevelCreatorUI.Test1");
+        File.Open(Data("farkvar.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         AssertNoErrors();
+
+        Call("LevelCreatorUI.CheckNewList checked.txt");
+        Assert.Contains("NewList.txt", Debug.Entries.Last().message);
+        File.Open(Data("CheckedWithoutCount.txt"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None).Dispose();
     }
 
     [Fact]
