@@ -557,13 +557,13 @@ public class LevelCreatorUI : MonoBehaviour
 
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
-        TextWriter tw = new StreamWriter(filePath);
+        using TextWriter tw = new StreamWriter(filePath);
         int index = 0;
         foreach (var item in puzzles)
         {
             var listofwords = item.PuzzleWords.Select(i => i.word).ToList();
 
-            // Line i is paired with puzzle i, so fewer lines than puzzles throws.
+            // Line i is paired with puzzle i, so fewer lines than puzzles throws; the writer is still closed.
             var listofallwords = new List<string>(lines[index++].Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries)); ;
             var diff = listofallwords.Except(listofwords).ToList();
             yield return null;

@@ -158,6 +158,9 @@ public class ToolsTest : GameTest
         Call("LevelCreatorUI.CheckNewList checked.txt");
         Assert.Contains("NewList.txt", Debug.Entries.Last().message);
         File.Open(Data("CheckedWithoutCount.txt"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None).Dispose();
+        Call("LevelCreatorUI.FindOtherWords missing.txt missing-out.txt");
+        Assert.Contains("OutOfRange", Debug.Entries.Last().message);
+        Assert.Single(File.ReadAllLines(Data("missing-out.txt")));
     }
 
     [Fact]
