@@ -131,7 +131,7 @@ public class FileManager : MonoBehaviour
         Debug.Log(String.Join(",", listfound.ToArray()));
         // Removes only the word itself, so other anagrams stay in the result.
         listfound.Remove(find);
-        return listfound.Count == 0 ? string.Empty : String.Join(", ", listfound.ToArray()); ;
+        return listfound.Count == 0 ? string.Empty : String.Join(", ", listfound.ToArray());
     }
     /// <summary>
     /// True when every character of other, counting repeats, is present in s1. Example: "kale"

@@ -629,7 +629,7 @@ public class GameDataController : MonoBehaviour
             else
             {
                 var ds = RemoteConfigController.noti_type_1.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-                description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[Math.Max(currentPuzzleIndex, 0)].puzzleUpperDisplay); ;
+                description = ds[UnityEngine.Random.Range(0, ds.Count())].Replace("***", puzzleList[Math.Max(currentPuzzleIndex, 0)].puzzleUpperDisplay);
             }
 
         }

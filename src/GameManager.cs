@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour
         // looping pulse. Its handle is kept so CloseWellcomeScreen can cancel it.
         LeanTween.scale(PlayButtonInMainScreen, Vector2.one, 0.5f).setOnComplete(() =>
         {
-            playButtonAnim = LeanTween.scale(PlayButtonInMainScreen, new Vector2(1.1f, 1.1f), 0.85f).setEaseOutCubic().setLoopPingPong(); ;
+            playButtonAnim = LeanTween.scale(PlayButtonInMainScreen, new Vector2(1.1f, 1.1f), 0.85f).setEaseOutCubic().setLoopPingPong();
         }).setEaseOutExpo();
 
         yield return new WaitForSeconds(0.1f);
@@ -435,7 +435,7 @@ public class GameManager : MonoBehaviour
         BonusWordInformPanel.gameObject.SetActive(true);
         LeanTween.value(0, 0.5f, 0.4f).setOnUpdate((float val) =>
         {
-            BonusWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            BonusWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(0, 1, 0.4f).setOnUpdate((float val) =>
         {
@@ -453,7 +453,7 @@ public class GameManager : MonoBehaviour
         Color initColor = BonusWordInformPanel.GetComponent<Image>().color;
         LeanTween.value(0.5f, 0, 0.4f).setOnUpdate((float val) =>
         {
-            BonusWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            BonusWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(1, 0, 0.4f).setOnUpdate((float val) =>
         {
@@ -477,7 +477,7 @@ public class GameManager : MonoBehaviour
         ExtraWordInformPanel.gameObject.SetActive(true);
         LeanTween.value(0, 0.5f, 0.4f).setOnUpdate((float val) =>
         {
-            ExtraWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            ExtraWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(0, 1, 0.4f).setOnUpdate((float val) =>
         {
@@ -494,7 +494,7 @@ public class GameManager : MonoBehaviour
         Color initColor = ExtraWordInformPanel.GetComponent<Image>().color;
         LeanTween.value(0.5f, 0, 0.4f).setOnUpdate((float val) =>
         {
-            ExtraWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            ExtraWordInformPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(1, 0, 0.4f).setOnUpdate((float val) =>
         {
@@ -520,7 +520,7 @@ public class GameManager : MonoBehaviour
             // The disable flag is reasserted on every update and again on completion. A reset
             // during the opening animation is therefore overwritten.
             instance.backButtonDisabled = true;
-            SecondLevelInfoPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            SecondLevelInfoPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(0, 1, 0.4f).setOnUpdate((float val) =>
         {
@@ -539,7 +539,7 @@ public class GameManager : MonoBehaviour
         Color initColor = SecondLevelInfoPanel.GetComponent<Image>().color;
         LeanTween.value(0.5f, 0, 0.4f).setOnUpdate((float val) =>
         {
-            SecondLevelInfoPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val); ;
+            SecondLevelInfoPanel.GetComponent<Image>().color = new Color(initColor.r, initColor.g, initColor.b, val);
         });
         LeanTween.value(1, 0, 0.4f).setOnUpdate((float val) =>
         {

@@ -564,7 +564,7 @@ public class LevelCreatorUI : MonoBehaviour
             var listofwords = item.PuzzleWords.Select(i => i.word).ToList();
 
             // Line i is paired with puzzle i, so fewer lines than puzzles throws; the writer is still closed.
-            var listofallwords = new List<string>(lines[index++].Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries)); ;
+            var listofallwords = new List<string>(lines[index++].Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries));
             var diff = listofallwords.Except(listofwords).ToList();
             yield return null;
 

@@ -23,7 +23,7 @@ public class PuzzleTester : MonoBehaviour
         Debug.Log("Start...");
         // This local variable hides the field, so the word export leaves the test report
         // unchanged.
-        string result = ""; ;
+        string result = "";
         foreach (var puzzle in AllPuzzles)
         {
             foreach (var puzzleword in puzzle.PuzzleWords)
