@@ -390,7 +390,7 @@ public class GameManager : MonoBehaviour
             // Fraction of the active entries counted at Start. For example, target 2 with 5 active
             // children gives 2 / 4 = 0.5. The normalized position is 1 at the top, so 1 - y is
             // used, and Clamp01 keeps it within 0..1.
-            var y = (((float)target / ((float)MainMenuPanelLength - 1)));
+            var y = (float)target / (MainMenuPanelLength - 1);
             scrollRect.verticalNormalizedPosition = Mathf.Clamp01(1 - y);
         }
         ActiveScreen = Screens.MainLevelScreen;

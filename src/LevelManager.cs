@@ -1396,7 +1396,7 @@ public class LevelManager : MonoBehaviour
 		int currentCredit = GameDataController.instance.credit;
 		yield return null;
 		ShopButton.GetComponentInChildren<Image> ().gameObject.transform.localScale = Vector2.one;
-		LeanTween.value ((float)uicredit, (float)currentCredit, 0.5f).setOnUpdate ((float val) => {
+		LeanTween.value (uicredit, currentCredit, 0.5f).setOnUpdate ((float val) => {
 			ShopButton.GetComponentInChildren<Text> ().text = Mathf.CeilToInt (val).ToString ("N0");
 		}).setOnComplete (() => {
 			ShopButton.GetComponentInChildren<Text> ().text = GameDataController.instance.credit.ToString ("N0");
@@ -1471,7 +1471,7 @@ public class LevelManager : MonoBehaviour
 			else
 			{
 				// Example: a 50 dp banner on a 640 dp tall screen gives an anchor of about 0.078.
-				bannerheightoran = AdsController.instance.bannerheight / (float)height;
+				bannerheightoran = AdsController.instance.bannerheight / height;
 			}
 		}
 
@@ -1750,7 +1750,7 @@ public class LevelManager : MonoBehaviour
 		int fromscore = GameDataController.instance.score;
 		int toscore = fromscore + score;
 		SoundManager.instance.PlayIncreasePoint (1f);
-		LeanTween.value ((float)fromscore, (float)toscore, 1f).setOnUpdate ((val) => {
+		LeanTween.value (fromscore, toscore, 1f).setOnUpdate ((val) => {
 			ScoreText.text = val.ToString ("N0");
 		});
 		yield return new WaitForSeconds (1f);
@@ -2143,7 +2143,7 @@ public class LevelManager : MonoBehaviour
 		float from;
 		float to;
 		LeanTweenType tweenType = LeanTweenType.easeOutBack;
-		float height = (float)this.WordBagButton.GetComponent<RectTransform> ().rect.height + this.WordBagButton.GetComponent<RectTransform> ().anchoredPosition.y;
+		float height = this.WordBagButton.GetComponent<RectTransform> ().rect.height + this.WordBagButton.GetComponent<RectTransform> ().anchoredPosition.y;
 		extraWordPanel.GetComponent<RectTransform> ().anchoredPosition =
 				new Vector2 (this.WordBagButton.GetComponent<RectTransform> ().anchoredPosition.x, height);
 

@@ -22,7 +22,7 @@ public class MainMenuButton : MonoBehaviour {
 
     private void OnDisable() {
         if (percentageText.gameObject.activeSelf) {
-            (percentageText.gameObject.transform as RectTransform).localScale = Vector2.zero;
+            percentageText.gameObject.transform.localScale = Vector2.zero;
         }
     }
 
@@ -99,7 +99,7 @@ public class MainMenuButton : MonoBehaviour {
 
     private System.Collections.IEnumerator OnDisableCall() {
         if (percentageText.gameObject.activeSelf) {
-            (percentageText.gameObject.transform as RectTransform).localScale = Vector2.zero;
+            percentageText.gameObject.transform.localScale = Vector2.zero;
         }
         yield return null;
     }
@@ -156,6 +156,6 @@ public class MainMenuButton : MonoBehaviour {
         // isFirst stays true when no puzzle has this level name, which also avoids showing a 0/0
         // percentage.
         locked |= isFirst;//Will occur if no puzzle of targeted levelname exist
-        per = (float)numberOfFoundPuzzles / (float)numberOfPuzzles;
+        per = (float)numberOfFoundPuzzles / numberOfPuzzles;
     }
 }

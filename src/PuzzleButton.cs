@@ -37,21 +37,21 @@ public class PuzzleButton : MonoBehaviour {
             // Waiting one frame before building the letters lets the layout settle first.
             yield return null;
             lockImage.gameObject.SetActive(false);
-            ((Component)radialLayout).gameObject.SetActive(true);
+            radialLayout.gameObject.SetActive(true);
             SetRadialLayout(p);
             // Letters are read from the list entry at Index rather than from p. The two match only
             // if getPuzzleIndex returns p's own position.
             foreach (char item in GameDataController.instance.puzzleList[Index].LettersInPuzzle.ToCharArray()) {
                 GameObject go = Instantiate(letterPrefab);
-                go.transform.SetParent(((Component)radialLayout).transform, false);
+                go.transform.SetParent(radialLayout.transform, false);
                 go.GetComponent<Text>().text = item.ToString();
             }
             // The frontier puzzle is highlighted with a special background and white letters.
             if (Index == GameDataController.instance.highestPuzzleIndex) {
                 GetComponent<Image>().color = lastPuzzleBg;
-                int childCount = ((Component)radialLayout).transform.childCount;
+                int childCount = radialLayout.transform.childCount;
                 for (int i = 0; i < childCount; ++i) {
-                    var child = ((Component)radialLayout).transform.GetChild(i);
+                    var child = radialLayout.transform.GetChild(i);
                     child.GetComponent<Text>().color = Color.white;
                 }
             }
@@ -64,8 +64,8 @@ public class PuzzleButton : MonoBehaviour {
     }
 
     public void ClearRadialLayout(Puzzle p) {
-        while (((Component)radialLayout).transform.childCount > 0) {
-            GameObject toRemove = ((Component)((Component)radialLayout).transform.GetChild(0)).gameObject;
+        while (radialLayout.transform.childCount > 0) {
+            GameObject toRemove = radialLayout.transform.GetChild(0).gameObject;
             toRemove.transform.SetParent(null);
             Destroy(toRemove);
         }
