@@ -59,11 +59,11 @@ public class PuzzleTester : MonoBehaviour
         string res = string.Empty;
         // Each puzzle is reduced to its letters sorted, so two puzzles that use the same letters
         // in a different order count as duplicates.
-        var lineSums = AllPuzzles.Select(a =>
+        var sortedLetters = AllPuzzles.Select(a =>
       {
           return new string(a.LettersInPuzzle.OrderBy(c => c).ToArray());
       });
-        var dups = lineSums.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();
+        var dups = sortedLetters.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();
 
         if (dups.Count > 0)
         {
@@ -101,14 +101,14 @@ public class PuzzleTester : MonoBehaviour
 
         foreach (var item in AllPuzzles)
         {
-            var lineSums = item.PuzzleWords.Select(a => a.word).ToList();
-            var dups = lineSums.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();
+            var words = item.PuzzleWords.Select(a => a.word).ToList();
+            var dups = words.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();
 
             if (dups.Count > 0)
             {
                 // A word that appears three times is listed once, because the output keys come
                 // from GroupBy.
-                res += item.name + "=>" + string.Join(",", lineSums.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToArray()) + Environment.NewLine;
+                res += item.name + "=>" + string.Join(",", words.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToArray()) + Environment.NewLine;
             }
         }
 
@@ -127,11 +127,11 @@ public class PuzzleTester : MonoBehaviour
         foreach (var item in AllPuzzles)
         {
 
-            var dups = item.PuzzleWords.Where(g => g.isFound == true).ToList();
+            var foundWords = item.PuzzleWords.Where(g => g.isFound == true).ToList();
 
-            if (dups.Count > 0)
+            if (foundWords.Count > 0)
             {
-                res += item.name + "=>" + string.Join(",", dups.Select(a => a.word).ToArray()) + Environment.NewLine;
+                res += item.name + "=>" + string.Join(",", foundWords.Select(a => a.word).ToArray()) + Environment.NewLine;
             }
         }
 
@@ -152,11 +152,11 @@ public class PuzzleTester : MonoBehaviour
 
             // Char.IsLetter accepts any Unicode letter, not only the game's alphabet. An empty
             // word passes, because All on an empty sequence is true.
-            var dups = (item.PuzzleWords.Where(g => !g.word.All(Char.IsLetter))).ToList();
+            var invalidWords = (item.PuzzleWords.Where(g => !g.word.All(Char.IsLetter))).ToList();
 
-            if (dups.Count > 0)
+            if (invalidWords.Count > 0)
             {
-                res += item.name + "=>" + string.Join(",", dups.Select(a => a.word).ToArray()) + Environment.NewLine;
+                res += item.name + "=>" + string.Join(",", invalidWords.Select(a => a.word).ToArray()) + Environment.NewLine;
             }
         }
 
@@ -177,11 +177,11 @@ public class PuzzleTester : MonoBehaviour
         string res = string.Empty;
         foreach (var puzzle in AllPuzzles)
         {
-            var dups = (puzzle.PuzzleWords.Where(g => !isStringContainsOtherString(puzzle.LettersInPuzzle, g.word))).ToList();
+            var unformableWords = (puzzle.PuzzleWords.Where(g => !isStringContainsOtherString(puzzle.LettersInPuzzle, g.word))).ToList();
 
-            if (dups.Count > 0)
+            if (unformableWords.Count > 0)
             {
-                res += puzzle.name + "=>" + string.Join(",", dups.Select(a => a.word).ToArray()) + "\n";
+                res += puzzle.name + "=>" + string.Join(",", unformableWords.Select(a => a.word).ToArray()) + "\n";
             }
         }
 
@@ -195,17 +195,17 @@ public class PuzzleTester : MonoBehaviour
 
     public IEnumerator TestDictionary()
     {
-        var lines = new List<string>();
+        var words = new List<string>();
         string header = "<<<<<<<<<<<< Test Dictionary >>>>>>>>>>>>" + Environment.NewLine;
         string res = string.Empty;
 
         foreach (var puzzle in AllPuzzles)
         {
-            lines.AddRange(puzzle.PuzzleWords.Select(a => a.word));
+            words.AddRange(puzzle.PuzzleWords.Select(a => a.word));
         }
         // Words are deduplicated before the lookup, but the report below goes back over every
         // puzzle, so a missing word is listed once for each occurrence.
-        lines = lines.Distinct().ToList();
+        words = words.Distinct().ToList();
 
         TextAsset tAsset = Resources.Load<TextAsset>("Config/tdksozluk");
 
@@ -225,13 +225,13 @@ public class PuzzleTester : MonoBehaviour
         }
 
         var olmayankelimeler = new List<string>();
-        foreach (var line in lines)
+        foreach (var word in words)
         {
             // The lookup uses exact, case-sensitive keys, so a word that differs only in letter
             // case counts as missing.
-            if (!tdkdictionary.ContainsKey(line))
+            if (!tdkdictionary.ContainsKey(word))
             {
-                olmayankelimeler.Add(line);
+                olmayankelimeler.Add(word);
             }
         }
 
@@ -398,8 +398,8 @@ public class PuzzleTester : MonoBehaviour
             // The expected digits come from the position in the list. For i = 60, the level is 60
             // % 54 / 9 + 1 = 1 and the name number is 60 % 9 + 1 = 7. int.Parse throws if the last
             // character is not a digit.
-            int levelname = i % 54 / 9 + 1;
-            if (int.Parse(AllPuzzles[i].puzzleLevel[AllPuzzles[i].puzzleLevel.Length - 1].ToString()) != levelname)
+            int levelNumber = i % 54 / 9 + 1;
+            if (int.Parse(AllPuzzles[i].puzzleLevel[AllPuzzles[i].puzzleLevel.Length - 1].ToString()) != levelNumber)
             {
                 res += AllPuzzles[i].name + " has wrong level name number" + Environment.NewLine;
             }
@@ -620,7 +620,7 @@ public class PuzzleTester : MonoBehaviour
         SetCell2(board, puzzle, board[puzzle.PuzzleWords[0].startRow, puzzle.PuzzleWords[0].startColumn]);
 
 
-        var control = false;
+        var hasIndependentPart = false;
         foreach (PuzzleWord item in puzzle.PuzzleWords)
         {
             // Bonus words are skipped, because TestBonusWord requires them to share no cell and so
@@ -635,7 +635,7 @@ public class PuzzleTester : MonoBehaviour
                         if (board[item.startRow, item.startColumn + i].characterNumber == 1)
                         {
                             answer += puzzle.name + " puzzle has independent parts " + Environment.NewLine;
-                            control = true;
+                            hasIndependentPart = true;
                         }
                     }
                     else
@@ -643,11 +643,11 @@ public class PuzzleTester : MonoBehaviour
                         if (board[item.startRow + i, item.startColumn].characterNumber == 1)
                         {
                             answer += puzzle.name + " puzzle has independent parts " + Environment.NewLine;
-                            control = true;
+                            hasIndependentPart = true;
                         }
                     }
 
-                    if (control)
+                    if (hasIndependentPart)
                     {
                         break;
                     }
@@ -655,7 +655,7 @@ public class PuzzleTester : MonoBehaviour
                 }
                 // The inner loop breaks out after the first unreached cell, and this break stops
                 // the outer loop too. As a result each puzzle reports at most one line.
-                if (control)
+                if (hasIndependentPart)
                 {
                     break;
                 }
@@ -667,16 +667,16 @@ public class PuzzleTester : MonoBehaviour
 
     private void printboard(BoardItem[,] board, Puzzle puzzle)
     {
-        var control = string.Empty;
+        var boardText = string.Empty;
         for (int i = 0; i < puzzle.rowCount; i++)
         {
             for (int j = 0; j < puzzle.columnCount; j++)
             {
-                control += board[i, j].characterNumber.ToString();
+                boardText += board[i, j].characterNumber.ToString();
             }
-            control += Environment.NewLine;
+            boardText += Environment.NewLine;
         }
-        Debug.Log(control);
+        Debug.Log(boardText);
     }
 
 
@@ -785,9 +785,6 @@ public class PuzzleTester : MonoBehaviour
         string filePath = System.IO.Path.Combine(Application.persistentDataPath, "PuzzleMetaDataInfos.txt");
         TextWriter tw = new StreamWriter(filePath);
 
-        var colors = new List<string>();
-        var citylevelnames = new List<string>();
-        var puzzlenames = new List<string>();
         // The loop steps by 9, so it visits the first puzzle of each level. A header line is
         // written at each 54-puzzle boundary.
         for (int i = 0; i < AllPuzzles.Count; i += 9)
