@@ -68,7 +68,7 @@ public class FileManager : MonoBehaviour
         Debug.Log("Start...");
         string file1 = readFileIntoString(filenamefrom);
         string file2 = readFileIntoString("MergedAndFilteredWordList.txt");
-        List<string> lineNoNeed = new List<string>();
+        List<string> handledWords = new List<string>();
         // Splitting on both '\r' and '\n' leaves empty entries between CRLF pairs; those empty
         // strings are searched too.
         List<string> linesfile1 = new List<string>(file1.Split('\r', '\n'));
@@ -83,27 +83,27 @@ public class FileManager : MonoBehaviour
 
         foreach (string item in linesfile1)
         {
-            bool isFoundNoNeed = false;
-            foreach (string item2 in lineNoNeed)
+            bool isAlreadyHandled = false;
+            foreach (string item2 in handledWords)
             {
                 // Words whose letters are a rearrangement of an already handled word are skipped,
                 // so each letter set is searched once.
                 if (new string(item.OrderBy(c => c).ToArray()) == new string(item2.OrderBy(c => c).ToArray()))
                 {
-                    isFoundNoNeed = true;
+                    isAlreadyHandled = true;
                     break;
                 }
             }
-            if (isFoundNoNeed)
+            if (isAlreadyHandled)
                 continue;
 
-            lineNoNeed.Add(item);
-            string ss = FindWordsInArray(item, linesfile2);
-            if (!string.IsNullOrEmpty(ss))
+            handledWords.Add(item);
+            string foundWords = FindWordsInArray(item, linesfile2);
+            if (!string.IsNullOrEmpty(foundWords))
             {
-                Debug.Log(item + "=>" + ss);
+                Debug.Log(item + "=>" + foundWords);
                 tw.Write(item + ", ");
-                tw.WriteLine(ss);
+                tw.WriteLine(foundWords);
             }
 
         }
@@ -235,8 +235,7 @@ public class FileManager : MonoBehaviour
         if (File.Exists(mPath))
         {
             Debug.Log("filePath " + mPath);
-            string fileContent = File.ReadAllText(mPath);
-            return fileContent;
+            return File.ReadAllText(mPath);
         }
         Debug.Log("not exist..." + mPath);
         // A missing file yields an empty string, which splits into a single empty line rather than

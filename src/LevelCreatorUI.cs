@@ -71,8 +71,6 @@ public class LevelCreatorUI : MonoBehaviour
 
     IEnumerator setGrid(Puzzle p)
     {
-        Vector3 canvasScale = canvas.transform.localScale;
-
         glg.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
 
         glg.constraintCount = p.columnCount;
@@ -247,7 +245,6 @@ public class LevelCreatorUI : MonoBehaviour
 
                 }
             }
-            wordindex = 0;
                 // One frame passes per placed word.
                 yield return null;
         }
@@ -437,7 +434,6 @@ public class LevelCreatorUI : MonoBehaviour
         Debug.Log(longStringFromFile);
 
         var lines = new List<string>(longStringFromFile.Split(new char[] { '\n' }));
-        int index = 0;
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
         TextWriter tw = new StreamWriter(filePath);
@@ -457,16 +453,16 @@ public class LevelCreatorUI : MonoBehaviour
             }
 
             // Entries are trimmed, and empty entries and duplicates are dropped, before comparing.
-            var li = listofallwords.Select(i => i.Trim()).ToList().Where(sd => !string.IsNullOrEmpty(sd)).Distinct().ToList();
+            var lineWords = listofallwords.Select(i => i.Trim()).ToList().Where(sd => !string.IsNullOrEmpty(sd)).Distinct().ToList();
 
-            var diff = li.Except(listofwords).ToList();
+            var diff = lineWords.Except(listofwords).ToList();
             yield return null;
 
-            string str2 = string.Join(", ", diff.ToArray());
-            string str1 = string.Join(", ", listofwords.ToArray());
-            Debug.Log(str2 + "==" + str1);
+            string extraWordsText = string.Join(", ", diff.ToArray());
+            string puzzleWordsText = string.Join(", ", listofwords.ToArray());
+            Debug.Log(extraWordsText + "==" + puzzleWordsText);
             // Output format is "extra words==puzzle words", one line per puzzle.
-            tw.WriteLine(str2 + "==" + str1);
+            tw.WriteLine(extraWordsText + "==" + puzzleWordsText);
         }
         tw.Close();
         Debug.Log("End...");
@@ -492,7 +488,6 @@ public class LevelCreatorUI : MonoBehaviour
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
         TextWriter tw = new StreamWriter(filePath);
-        int index = 0;
         foreach (var item in puzzles)
         {
             var listofwords = item.PuzzleWords.Select(i => i.word).ToList();
@@ -502,12 +497,12 @@ public class LevelCreatorUI : MonoBehaviour
             Debug.Log("extra words :" + string.Join(",", diff.ToArray()));
             yield return null;
 
-            string str2 = string.Join(", ", diff.ToArray());
-            string str1 = string.Join(", ", listofwords.ToArray());
+            string extraWordsText = string.Join(", ", diff.ToArray());
+            string puzzleWordsText = string.Join(", ", listofwords.ToArray());
             // Output format is "puzzle words => extra words", one line per puzzle.
-            string str3 = str1 + " => " + str2;
-            Debug.Log(str3);
-            tw.WriteLine(str3);
+            string line = puzzleWordsText + " => " + extraWordsText;
+            Debug.Log(line);
+            tw.WriteLine(line);
         }
         tw.Close();
         Debug.Log("End...");
@@ -526,7 +521,6 @@ public class LevelCreatorUI : MonoBehaviour
         string filePath = Path.Combine(Application.persistentDataPath, filenameto);
 
         TextWriter tw = new StreamWriter(filePath);
-        int index = 0;
         foreach (var item in puzzles)
         {
             var listofwords = item.PuzzleWords.Select(i => i.word).ToList();
@@ -536,11 +530,11 @@ public class LevelCreatorUI : MonoBehaviour
             Debug.Log("extra words :" + string.Join(",", diff.ToArray()));
             yield return null;
 
-            string str2 = string.Join(", ", diff.ToArray());
-            string str1 = string.Join(", ", listofwords.ToArray());
-            string str3 = str1 + " => " + str2;
-            Debug.Log(str3);
-            tw.WriteLine(str3);
+            string extraWordsText = string.Join(", ", diff.ToArray());
+            string puzzleWordsText = string.Join(", ", listofwords.ToArray());
+            string line = puzzleWordsText + " => " + extraWordsText;
+            Debug.Log(line);
+            tw.WriteLine(line);
         }
         tw.Close();
         Debug.Log("End...");
@@ -588,13 +582,13 @@ public class LevelCreatorUI : MonoBehaviour
     {
         Debug.Log("Start...");
 
-        var lines2 = new List<string>();
+        var puzzleWords = new List<string>();
         foreach (var item in puzzles)
         {
-            lines2.AddRange(item.PuzzleWords.Select(a => a.word));
+            puzzleWords.AddRange(item.PuzzleWords.Select(a => a.word));
 
         }
-        lines2 = lines2.Distinct().ToList();
+        puzzleWords = puzzleWords.Distinct().ToList();
 
         string filePath = Path.Combine(Application.persistentDataPath, "sonikisehirolmayanlar.txt");
 
@@ -625,7 +619,7 @@ public class LevelCreatorUI : MonoBehaviour
         }
 
         List<string> olmayankelimeler = new(); 
-        foreach (var key in lines2)
+        foreach (var key in puzzleWords)
         {
             // The default string comparer is ordinal and case-sensitive, so the puzzle words must
             // match the keys exactly.
@@ -704,20 +698,20 @@ public class LevelCreatorUI : MonoBehaviour
 
     public IEnumerator Test1()
     {
-        string longStringFromFile2 = readFileIntoString("AllWordIntoFile.txt");
-        var lines2 = new List<string>(longStringFromFile2.Split(new char[] { ',' }));
+        string longStringFromFile = readFileIntoString("AllWordIntoFile.txt");
+        var allWords = new List<string>(longStringFromFile.Split(new char[] { ',' }));
         string filePath = Path.Combine(Application.persistentDataPath, "farkvar.txt");
 
         TextWriter tw = new StreamWriter(filePath);
         foreach (Puzzle item in puzzles)
         {
-            string words = FindWordsInArray(item.LettersInPuzzle, lines2);
+            string words = FindWordsInArray(item.LettersInPuzzle, allWords);
             if (!string.IsNullOrEmpty(words))
             {
-                var ff = words.Split(new string[] { ", ", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                var fd = ff.ToList().Except(item.PuzzleWords.Select(a => a.word).ToList()).ToList();
+                var foundWords = words.Split(new string[] { ", ", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                var extraWords = foundWords.ToList().Except(item.PuzzleWords.Select(a => a.word).ToList()).ToList();
 
-                Debug.Log(item.PuzzleWords[0].word + ":" + string.Join(",", fd.ToArray()));
+                Debug.Log(item.PuzzleWords[0].word + ":" + string.Join(",", extraWords.ToArray()));
             }
 
             yield return null;
@@ -742,16 +736,16 @@ public class LevelCreatorUI : MonoBehaviour
         foreach (var item in puzzles)
         {
             string words = string.Empty;
-            foreach (var words2 in item.PuzzleWords)
+            foreach (var puzzleWord in item.PuzzleWords)
             {
-                if (words2.isBonusWord == true)
+                if (puzzleWord.isBonusWord == true)
                 {
                     // Bonus words are wrapped in parentheses, and every word is followed by ", ".
-                    words += "("+words2.word + "), ";
+                    words += "("+puzzleWord.word + "), ";
                 }
                 else
                 {
-                    words += words2.word + ", ";
+                    words += puzzleWord.word + ", ";
                 }
             }
             tw.WriteLine(words);
@@ -774,10 +768,10 @@ public class LevelCreatorUI : MonoBehaviour
         foreach (var line in lines)
         {
 
-            var lines2 = new List<string>(line.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries));
+            var lineWords = new List<string>(line.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries));
 
-            List<string> sl = new();
-            foreach (var item in lines2)
+            List<string> countedWords = new();
+            foreach (var item in lineWords)
             {
                 // Counts how many times the word appears across all puzzles, including repeats
                 // within one puzzle.
@@ -793,14 +787,14 @@ public class LevelCreatorUI : MonoBehaviour
                     }
                 }
 
-                sl.Add(count + ":" + item);
+                countedWords.Add(count + ":" + item);
             }
 
             yield return null;
             // Entries are sorted as strings, so "10:X" comes before "2:X".
-            tw.WriteLine(string.Join(",", sl.OrderBy(q => q).ToArray()));
+            tw.WriteLine(string.Join(",", countedWords.OrderBy(q => q).ToArray()));
 
-            tw2.WriteLine(string.Join(",", sl.OrderBy(q => q).Select(q => q.Substring(q.IndexOf(':') + 1)).ToArray()));
+            tw2.WriteLine(string.Join(",", countedWords.OrderBy(q => q).Select(q => q.Substring(q.IndexOf(':') + 1)).ToArray()));
         }
         tw.Close();
         tw2.Close();
@@ -886,9 +880,8 @@ public class LevelCreatorUI : MonoBehaviour
         int index = 1;
         foreach (var item in puzzles)
         {
-            string c = string.Empty;
             // Levels are numbered starting from 1.
-            c = index++ + ". ";
+            string c = index++ + ". ";
             c += item.puzzleLevel + " " + item.puzzleName;
             Debug.Log(c);
             tw.WriteLine(c);
@@ -955,15 +948,15 @@ public class LevelCreatorUI : MonoBehaviour
     /// </summary>
     bool isStringContainsOtherString(string s1, string other)
     {
-        var s0 = s1;
+        var remaining = s1;
         foreach (char c in other.ToArray())
         {
-            var indexof = s0.IndexOf(c);
+            var indexof = remaining.IndexOf(c);
             if (indexof == -1)
             {
                 return false;
             }
-            s0 = s0.Remove(indexof, 1);
+            remaining = remaining.Remove(indexof, 1);
         }
         return true;
     }
@@ -975,7 +968,7 @@ public class LevelCreatorUI : MonoBehaviour
     /// </summary>
     string FindWordsInArray(string find, List<string> words)
     {
-        List<string> aa = new();
+        List<string> listfound = new();
 
         foreach (var item in words)
         {
@@ -983,18 +976,18 @@ public class LevelCreatorUI : MonoBehaviour
             // kind of entry. An empty entry passes the containment test too and is included.
             if (new string(item.OrderBy(c => c).ToArray()) == new string(find.OrderBy(c => c).ToArray()))
             {
-                aa.Add(item);
+                listfound.Add(item);
             }
             else if (isStringContainsOtherString(find, item))
             {
-                aa.Add(item);
+                listfound.Add(item);
             }
 
         }
         // Remove drops only the first entry equal to find, so find itself is not listed among its
         // own results.
-        aa.Remove(find);
-        return aa.Count == 0 ? string.Empty : string.Join(", ", aa.ToArray());
+        listfound.Remove(find);
+        return listfound.Count == 0 ? string.Empty : string.Join(", ", listfound.ToArray());
 
     }
 
@@ -1005,8 +998,7 @@ public class LevelCreatorUI : MonoBehaviour
         // empty entries are removed.
         if (File.Exists(path))
         {
-            string strResultData = File.ReadAllText(path);
-            return strResultData;
+            return File.ReadAllText(path);
         }
         else
         {
