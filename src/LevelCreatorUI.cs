@@ -562,11 +562,11 @@ public class LevelCreatorUI : MonoBehaviour
             var diff = listofallwords.Except(listofwords).ToList();
             yield return null;
 
-            string str2 = string.Join(", ", diff.ToArray());
-            string str1 = string.Join(", ", listofwords.ToArray());
-            string str3 = str1 + " => " + str2;
-            Debug.Log(str3);
-            tw.WriteLine(str3);
+            string extraWordsText = string.Join(", ", diff.ToArray());
+            string puzzleWordsText = string.Join(", ", listofwords.ToArray());
+            string line = puzzleWordsText + " => " + extraWordsText;
+            Debug.Log(line);
+            tw.WriteLine(line);
         }
         tw.Close();
         Debug.Log("End...");
