@@ -12,7 +12,7 @@ public class FacebookController : MonoBehaviour
     public Transform FinishPanel;
     public GameObject FacebookInvitePanel;
     bool ShareImage;
-    int invitecost;
+    int coinPerInvite;
     int coincount;
     List<string> diff;
     List<string> saved;
@@ -116,24 +116,24 @@ public class FacebookController : MonoBehaviour
     /// </summary>
     internal void SetLoginButtonOnSettingsScreen()
     {
-        Text Text = FacebookLoginButtonOnSettingsScreen.transform.Find("Text").gameObject.GetComponent<Text>();
+        Text label = FacebookLoginButtonOnSettingsScreen.transform.Find("Text").gameObject.GetComponent<Text>();
         if (FB.IsLoggedIn)
         {
-            Text.text = "Çıkış Yap";
+            label.text = "Çıkış Yap";
         }
         else
         {
-            Text.text = "Facebook ile Giriş Yap";
+            label.text = "Facebook ile Giriş Yap";
         }
     }
     public void LoginButtonOnSettingsScreen()
     {
-        Text Text = FacebookLoginButtonOnSettingsScreen.transform.Find("Text").gameObject.GetComponent<Text>();
+        Text label = FacebookLoginButtonOnSettingsScreen.transform.Find("Text").gameObject.GetComponent<Text>();
         if (FB.IsLoggedIn)
         {
             LogOutToFacebook();
             // LogOut returns without a callback, so the label is set here directly.
-            Text.text = "Facebook ile Giriş Yap";
+            label.text = "Facebook ile Giriş Yap";
         }
         else
         {
@@ -204,7 +204,7 @@ public class FacebookController : MonoBehaviour
         {
             var responseObject = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            string outo;
+            string invitedIds;
             int invitecount = 0;
             foreach (string name in responseObject.Keys)
             {
@@ -216,9 +216,9 @@ public class FacebookController : MonoBehaviour
             if (Utilities.TryGetValue(
                 responseObject,
                 "to",
-                out outo))
+                out invitedIds))
             {
-                List<string> friendsIDs = new List<string>(outo.Split(','));
+                List<string> friendsIDs = new List<string>(invitedIds.Split(','));
 
                 // An empty stored string splits into one empty entry, which never matches a real
                 // id, so the first invite still counts every friend.
@@ -230,7 +230,7 @@ public class FacebookController : MonoBehaviour
                 diff = friendsIDs.Except(saved).ToList();
                 invitecount = diff.Count;
                 Debug.Log(diff.Count + " kadar altın kazandin heyooo");
-                Debug.Log("friend ids " + outo);
+                Debug.Log("friend ids " + invitedIds);
                 Debug.Log("saved ids " + string.Join(",", saved.ToArray()));
                 Debug.Log("diff ids " + string.Join(",", diff.ToArray()));
                 // The merged list is held in memory only; it reaches PlayerPrefs in Collect, so
@@ -242,9 +242,9 @@ public class FacebookController : MonoBehaviour
             PleaseWaitText.gameObject.SetActive(false);
             if (invitecount > 0)
             {
-                // invitecost is read in OpenFacebookPanel, so the panel must have been opened
+                // coinPerInvite is read in OpenFacebookPanel, so the panel must have been opened
                 // before a result arrives or the reward is zero.
-                coincount = invitecost * invitecount;
+                coincount = coinPerInvite * invitecount;
                 InformTextAfterInvite.gameObject.SetActive(true);
                 InformTextAfterInvite.text = invitecount + " yeni davetiye göderdin ve " + coincount + " altın kazandın";
                 CollectButton.enabled = true;
@@ -291,8 +291,8 @@ public class FacebookController : MonoBehaviour
         CollectButton.gameObject.SetActive(false);
         PleaseWaitText.gameObject.SetActive(false);
         InformTextAfterInvite.gameObject.SetActive(false);
-        invitecost = RemoteConfigController.coin_per_invite;
-        CoinPerInviteText.text = invitecost + " <color=#E84E2E>altın</color> kazan!";
+        coinPerInvite = RemoteConfigController.coin_per_invite;
+        CoinPerInviteText.text = coinPerInvite + " <color=#E84E2E>altın</color> kazan!";
         CoinPerInviteText.gameObject.SetActive(true);
         InformText.gameObject.SetActive(true);
         FacebookInviteButton.gameObject.SetActive(true);

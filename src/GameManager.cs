@@ -330,13 +330,13 @@ public class GameManager : MonoBehaviour
         headerText.text = puzzles[0].puzzleName.Substring(0, puzzles[0].puzzleName.Length - 2);
         foreach (Puzzle puzzle in puzzles)
         {
-            GameObject instance = Instantiate(PuzzleButtonPrefab);
-            instance.transform.SetParent(GridLayout.transform, false);
-            instance.GetComponent<PuzzleButton>().ClearRadialLayout(puzzle);
+            GameObject puzzleButton = Instantiate(PuzzleButtonPrefab);
+            puzzleButton.transform.SetParent(GridLayout.transform, false);
+            puzzleButton.GetComponent<PuzzleButton>().ClearRadialLayout(puzzle);
             // Buttons appear one after another. The first waits 0.15 s, the second 0.2 s, and so
             // on.
             delay += 0.05f;
-            instance.GetComponent<PuzzleButton>().setUp(puzzle, delay);
+            puzzleButton.GetComponent<PuzzleButton>().setUp(puzzle, delay);
         }
     }
     private void ClearLayout()

@@ -399,11 +399,11 @@ app1Name = lines[0];
 	{
         Texture2D texture = new Texture2D(4, 4, TextureFormat.DXT1, false);
 
-        Dictionary<string, string> ht = new Dictionary<string, string>();
-        ht.Add("Accept", "*/*");
-        ht.Add("Accept-Encoding", "gzip, deflate");
-        ht.Add("User-Agent", "runscope/0.1");
-        using (WWW www = new WWW(url, null, ht))
+        Dictionary<string, string> headers = new Dictionary<string, string>();
+        headers.Add("Accept", "*/*");
+        headers.Add("Accept-Encoding", "gzip, deflate");
+        headers.Add("User-Agent", "runscope/0.1");
+        using (WWW www = new WWW(url, null, headers))
         {
             yield return www;
             if (www.error != null)

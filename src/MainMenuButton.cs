@@ -9,7 +9,7 @@ public class MainMenuButton : MonoBehaviour {
     public GameObject PuzzleButtonPrefab;
     public Text percentageText;
     private bool isTextShown, locked;
-    private float per;
+    private float percentage;
     public Text headerText;
 
     private void Start() {
@@ -61,7 +61,7 @@ public class MainMenuButton : MonoBehaviour {
                 bgImage.SetActive(true);
                 if (isTextShown) {
                     percentageText.gameObject.SetActive(true);
-                    percentageText.text = per.ToString("P0");
+                    percentageText.text = percentage.ToString("P0");
                     LeanTween.scale(percentageText.gameObject, Vector2.one, 0.5f).setEaseOutBack();
                 }
 
@@ -70,7 +70,7 @@ public class MainMenuButton : MonoBehaviour {
                 gameObject.transform.Find("lockImage").gameObject.SetActive(false);
                 if (isTextShown) {
                     percentageText.gameObject.SetActive(true);
-                    percentageText.text = per.ToString("P0");
+                    percentageText.text = percentage.ToString("P0");
                     LeanTween.scale(percentageText.gameObject, Vector2.one, 0.5f).setEaseOutBack();
                 }
                 // Covers a level that is already open when the flag arrives: only the passport
@@ -119,7 +119,7 @@ public class MainMenuButton : MonoBehaviour {
 
     /// <summary>
     /// Puzzles below highestPuzzleIndex count as solved. With a level spanning indices 10..19 and
-    /// highest 14, 4 of 10 are found and per is 0.4.
+    /// highest 14, 4 of 10 are found and percentage is 0.4.
     /// </summary>
     private void setPercentage() {
         isTextShown = false;
@@ -136,7 +136,7 @@ public class MainMenuButton : MonoBehaviour {
                     isFirst = false;
                     first = i;
                     // A level whose first puzzle lies beyond the highest reached index is locked,
-                    // and the early return leaves per unchanged.
+                    // and the early return leaves percentage unchanged.
                     if (i > GameDataController.instance.highestPuzzleIndex) {
                         locked = true;
                         return;
@@ -156,6 +156,6 @@ public class MainMenuButton : MonoBehaviour {
         // isFirst stays true when no puzzle has this level name, which also avoids showing a 0/0
         // percentage.
         locked |= isFirst;//Will occur if no puzzle of targeted levelname exist
-        per = (float)numberOfFoundPuzzles / numberOfPuzzles;
+        percentage = (float)numberOfFoundPuzzles / numberOfPuzzles;
     }
 }

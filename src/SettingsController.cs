@@ -87,10 +87,10 @@ public class SettingsController : MonoBehaviour {
         SettingsPanel.gameObject.transform.localScale = Vector2.one;
         // Captures the panel colour once so the tween changes only alpha, fading the backdrop from
         // 0 to 0.5 over 0.4 s.
-        Color temp = SettingsPanel.GetComponent<Image>().color;
+        Color color = SettingsPanel.GetComponent<Image>().color;
         SettingsPanel.gameObject.SetActive(true);
         LeanTween.value(0, 0.5f, .4f).setOnUpdate((float val) => {
-            SettingsPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
+            SettingsPanel.GetComponent<Image>().color = new Color(color.r, color.g, color.b, val);
         }
         );
         LeanTween.value(0f, 1f, .4f).setOnUpdate((float val) => {
@@ -108,10 +108,10 @@ public class SettingsController : MonoBehaviour {
         // open, currentScreen keeps its default value.
         GameManager.instance.ActiveScreen = currentScreen;
         Transform bg = SettingsPanel.transform.Find("BG");
-        Color temp = SettingsPanel.GetComponent<Image>().color;
+        Color color = SettingsPanel.GetComponent<Image>().color;
         LeanTween.value(.5f, 0f, .4f).setOnUpdate((float val) => {
 
-            SettingsPanel.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, val);
+            SettingsPanel.GetComponent<Image>().color = new Color(color.r, color.g, color.b, val);
         }
         );
         LeanTween.value(1f, 0f, .4f).setOnUpdate((float val) => {
