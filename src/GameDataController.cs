@@ -493,7 +493,7 @@ public class GameDataController : MonoBehaviour
         return false;
     }
 
-    public bool isTimeToOpenSetswipepanelrate()
+    public bool isTimeToOpenSwipePanel()
     {
 
         if (highestPuzzleIndex >= swipeLetterThresholdIndex)
@@ -606,7 +606,6 @@ public class GameDataController : MonoBehaviour
 
     void SetRepeatNotification()
     {
-        DateTime tday = DateTime.Today;
         // Delay is the time from now until the next Saturday at 18:55; the notification then
         // repeats every 7 days.
         DateTime closestSaturday = GetClosestSaturday();
@@ -686,7 +685,6 @@ public class GameDataController : MonoBehaviour
     void SetNextDayNotification() //sadece bir kere bir sonraki gün gönderiyor uygulamaya girerse ya da girmezse onceki gün update ediliyor!
     {
         var description = string.Empty;
-        DateTime tday = DateTime.Today;
         DateTime nextnotifitmetime = GetNextNotificationTime();
         TimeSpan timetonextnotificationtime = nextnotifitmetime - DateTime.Now;
 

@@ -466,8 +466,6 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator setGrid ()
 	{
-		Vector3 canvasScale = canvas.transform.localScale;
-
 		glg.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
 
 		glg.constraintCount = level.columnCount;
@@ -675,7 +673,6 @@ public class LevelManager : MonoBehaviour
 				}
 			}
 
-			wordindex = 0;
 			wordi++;
 			// Waiting one frame per word spreads the cell pop-in over several frames instead of
 			// one.
@@ -1078,8 +1075,6 @@ public class LevelManager : MonoBehaviour
 		WordbagButtonposition = (Vector2)WordBagButton.transform.position + new Vector2(wi, wi);
 
 
-		wi = ShopButton.GetComponent<RectTransform>().rect.width / 2f * canvasScale.x;
-
 		float wix = ShopButton.GetComponent<RectTransform>().rect.width / 2f * canvasScale.x;
 		float wiy = ShopButton.GetComponent<RectTransform>().rect.height / 2f * canvasScale.y;
 
@@ -1405,7 +1400,7 @@ public class LevelManager : MonoBehaviour
 
 	}
 
-	public void setResolution1 ()
+	public void setResolution ()
 	{
 		// Scale factors against a 1080x1920 reference layout.
 		x = Screen.width / 1080f;
@@ -1447,7 +1442,7 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	private void SetGameLayoutForBanner()
 	{
-		var height = PixelToDP1(Screen.height, true);
+		var height = PixelToDP(Screen.height, true);
 
 		float bannerheightoran = 0;
 		if (AdsController.instance.bannerheightForios > 0)
@@ -1494,7 +1489,7 @@ public class LevelManager : MonoBehaviour
 		tutulinespanel.anchorMin = new Vector2(0, bannerheightoran);
 	}
 
-	private int PixelToDP1(int pixel, bool isHeight = true)
+	private int PixelToDP(int pixel, bool isHeight = true)
 	{
 		// Standard px to dp conversion using 160 dpi as the base: 1920 px at 480 dpi gives 640 dp.
 		// Screen.dpi can be 0 on some devices.
@@ -1952,15 +1947,12 @@ public class LevelManager : MonoBehaviour
 
 		yield return new WaitForSeconds(.5f);
 
-		Vector3 coinpos = Vector3.zero;
-
 		Vector3 canvasScale = this.ShopButton.GetComponentInParent<Canvas>().transform.localScale;
 		float wix = ShopButton.GetComponent<RectTransform>().rect.width / 2f * canvasScale.x;
 		float wiy = ShopButton.GetComponent<RectTransform>().rect.height / 2f * canvasScale.y;
 		Vector2 shopposition = (Vector2)ShopButton.transform.position + new Vector2(-wix, wiy);
 
 
-		wix = cityFinishCollectButton.GetComponent<RectTransform>().rect.width / 2f * canvasScale.x;
 		wiy = cityFinishCollectButton.GetComponent<RectTransform>().rect.height / 2f * canvasScale.y;
 		Vector2 coinpos1 = (Vector2)cityFinishCollectButton.transform.position+ new Vector2(0f, wiy);
 		var rand = UnityEngine.Random.Range(Screen.width / 10, Screen.width / 8);
@@ -1968,14 +1960,13 @@ public class LevelManager : MonoBehaviour
 		Vector3 coinpos2 = new Vector3(shopposition.x + rand/2,shopposition.y + rand/2,0f);
 		Vector2 coinpos3 =  (Vector2)cityFinishCollectButton.transform.position+ new Vector2(rand,rand);
 		float floatcredit = GameDataController.instance.credit;
-		var coinCount = RemoteConfigController.level_finish_gift_coin;
+		var giftCoinCount = RemoteConfigController.level_finish_gift_coin;
         SoundManager.instance.PlaySoundFx("coinfirst");
 
         var coincount = 9;
 
 		for (int i = 0; i < coincount; i++)
 		{
-			coinpos = new Vector2(Screen.width / 2, Screen.height / 2);
 			Image coin = Instantiate<Image>(CoinImageWidth, coinpos1, Quaternion.identity);
 			coin.transform.SetParent(this.ShopButton.GetComponentInParent<Canvas>().transform);
 			coin.transform.position = coinpos1;
@@ -1996,7 +1987,7 @@ public class LevelManager : MonoBehaviour
                 Destroy(coin.gameObject, 0.1f);
                 SoundManager.instance.PlayIncreaseCoin(0.75f);
                 // Example: a gift of 90 makes each coin show 10 more.
-                floatcredit += (coinCount / (float)coincount);
+                floatcredit += (giftCoinCount / (float)coincount);
 
                 this.ShopButton.GetComponentInChildren<Text>().text = floatcredit.ToString("N0");
 			});
@@ -2006,7 +1997,7 @@ public class LevelManager : MonoBehaviour
 		
 
 		yield return new WaitForSeconds(1f);
-		GameDataController.instance.credit += coinCount;
+		GameDataController.instance.credit += giftCoinCount;
         GameDataController.instance.SaveCredit();
 		this.ShopButton.GetComponentInChildren<Text>().text = GameDataController.instance.credit.ToString("N0");
 

@@ -27,12 +27,8 @@ public class PositionTester : MonoBehaviour
         }
         if (GUI.Button(new Rect(10, 400, 100, 50), "go")) {
             RectTransform shoprectrans = shopButton.GetComponent<RectTransform>();
-            RectTransform rectTransform = GetComponent<RectTransform>();
-            Vector3 shopPosition = shoprectrans.position;
             Vector3 canvasscale = GetComponentInParent<Canvas>().transform.localScale;
-            float shop_x_local = shopButton.transform.position.x / (canvasscale.x);
             Debug.Log(shoprectrans.sizeDelta);
-            float shop_y_local = shopButton.transform.position.y / (canvasscale.y);
             float radiusOfShop = shoprectrans.rect.width / 2;
             // The target is offset by half the shop button's width on both axes, so the lower-left
             // shift equals its radius in world units.
